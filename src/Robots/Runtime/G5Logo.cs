@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class G5Logo : LogoScreen
+{
+	public override void Awake()
+	{
+		base.Awake();
+
+	}
+}
