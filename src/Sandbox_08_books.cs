@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mu3Utils;
 
 
 public class mg08_book : ActiveZone

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Mu3Utils;
 
 public class minigame_08_globe : MinigameScene
 {
@@ -160,7 +159,7 @@ public class minigame_08_globe : MinigameScene
         }
 
         GameState.Set("08_mg_globe_ready_to_play", false);
-        GlobalHint.RegisterMiniQuestInfo(name, m_parts[0].name, "08_mg_globe_ready_to_play", pureID: true);
+        GlobalHint.RegisterMiniQuestInfo(name, m_parts[0].name, "08_mg_globe_ready_to_play", true);
         if (!GameState.Has("08_spyglass_picked"))
         {
             GenericPanel<MinigamePanel>.Hide();

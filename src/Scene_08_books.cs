@@ -180,7 +180,7 @@ public class minigame_08_books : ZoomSceneWide
     {
         base.Start();
 
-		GlobalHint.RegisterMiniQuestInfo(name, m_books[1].m_bookSprite.name, "08_mg_books_inserted", pureID: true);
+		GlobalHint.RegisterMiniQuestInfo(name, m_books[1].m_bookSprite.name, "08_mg_books_inserted", true);
 
 		if(GameState.Has("08_mg_books_inserted"))
 		{

@@ -2478,7 +2478,7 @@ public class App : MonoBehaviourEx
         }
     }
 
-    public static void OverrideCursor(Cursor.Type? cursorOverride)
+    public static void OverrideCursor(Cursor.Type? cursorOverride = null)
     {
         if (s_cursorOverride != cursorOverride)
         {

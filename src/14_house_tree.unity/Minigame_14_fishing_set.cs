@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 
 public class Minigame_14_fishing_set : GameContainer
 {

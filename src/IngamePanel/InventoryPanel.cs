@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Actions;
+using Action = System.Action;
 
 public class InventoryPanel : GenericPanel<InventoryPanel> {
 	private const float c_scrollTime = 0.5f;

@@ -104,7 +104,7 @@ public class Scene_103_catacomb : QuestScene
 
     CreateLevelLink(m_portal108, LVL_108);
     CreateLevelLink(m_portal112, LVL_112);
-    CreateLevelLink(m_portalBack, LVL_101_ARMOR, Cursor.Type.MoveDown, withBlocker:true);
+    CreateLevelLink(m_portalBack, LVL_101_ARMOR, Cursor.Type.MoveDown);
 
     CreateZoomLink(m_zoneZoomBarrel, LVL_Z_BARREL);
     CreateZoomLink(m_zoneZoomGrid, LVL_Z_GRID);

@@ -112,7 +112,7 @@ public static class GlobalHint
 		}
 	}
 
-	public static void RegisterMiniQuestInfo(string sceneName, string objectName, string readyStateName, bool readyStateValue)
+	public static void RegisterMiniQuestInfo(string sceneName, string objectName, string readyStateName, bool readyStateValue = true)
 	{
         
 		if(Available)

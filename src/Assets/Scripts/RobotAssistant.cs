@@ -1,5 +1,6 @@
 using System;
 using Actions;
+using Action = System.Action;
 
 using UnityEngine;
 

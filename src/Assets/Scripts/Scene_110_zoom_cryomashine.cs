@@ -130,7 +130,7 @@ public class Scene_110_zoom_cryomashine : ZoomSceneWide
                 m_zoneOpenValve.Show();
                 m_layerBalloon.Show();
             }
-        }, "110_zoom_01_click_on_ballon_place", needPause: false);
+        }, "110_zoom_01_click_on_ballon_place");
         AddTriggerTask(m_zoneOpenValve, delegate (Task task)
         {
             m_zoneOpenValve.Hide();

@@ -77,7 +77,7 @@ public class Scene_110_zoom_discharger : ZoomSceneTall
 			m_zoneApplyHammer.Hide();
 			if (!GameState.Has("111_zoom_washbasin_hummer_applyed"))
 			{
-				GenericPanel<InventoryPanel>.instance.DropActiveTool(returnToInventory: true, destroySlot: true);
+				GenericPanel<InventoryPanel>.instance.DropActiveTool(true);
 			}
 			if (!task.complete)
 			{
@@ -127,7 +127,7 @@ public class Scene_110_zoom_discharger : ZoomSceneTall
 				m_animLampTopIdle.ShowAndPlay();
 				m_zoneLever.Show();
 			}
-		}, "110_zoom_07_click_on_energy_block_if_glass_already_crached", needPause: false);
+		}, "110_zoom_07_click_on_energy_block_if_glass_already_crached");
 		AddTriggerTask(m_zoneLever, delegate (Task task)
 		{
 			m_zoneLever.Hide();

@@ -104,7 +104,7 @@ public class Scene_110_zoom_grid : ZoomSceneWide
 				m_animMouseInsert.Rewind();
 				m_zoneApplyKey.Show();
 			}
-		}, "110_zoom_02_click_on_tube", needPause: false);
+		}, "110_zoom_02_click_on_tube");
 		AddFindToolTask("110_splinter#4", m_layerSpliner.gameObject, m_zoneTakeSplinter, delegate (Task task)
 		{
 			if (task.complete)

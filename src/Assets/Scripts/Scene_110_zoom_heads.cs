@@ -77,6 +77,6 @@ public class Scene_110_zoom_heads : ZoomSceneTall
                     DisableAt(1.5f);
                 }
             }
-        }, "110_zoom_09_click_on_eyes", needPause: false);
+        }, "110_zoom_09_click_on_eyes");
     }
 }

@@ -142,7 +142,7 @@ public class Scene_22_entrance_tree : QuestScene {
 					var movie = PlayMovie(M_JIMMY_GET_ROPE, MT_JIMMY_GET_ROPE);
 					movie.onFinish += () => StopSound(MS_JIMMY_GET_ROPE);
 				}
-				else if (RobotAssistant.state == RobotAssistant.State.Hidden)
+				else if (RobotAssistant.state == RobotAssistant.State.Deactive)
 				{
 					ShowTip(TIP_ROBOT);
 				}

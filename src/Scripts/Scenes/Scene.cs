@@ -368,7 +368,7 @@ public class Scene : Screen {
         return dialog;
     }
 
-    protected virtual void ShowPostCard(GameElement postcard, Action onFinish) {
+    protected virtual void ShowPostCard(GameElement postcard, Action onFinish = null) {
         m_currentPostCard = new PostCard();
         m_currentPostCard.card = postcard;
         m_currentPostCard.onFinish = onFinish;
@@ -386,7 +386,7 @@ public class Scene : Screen {
         m_fade.onMouseClick = ClosePostCard;
     }
 
-    public void ClosePostCard(MouseResponder mrsp) {
+    public void ClosePostCard(MouseResponder mrsp = null) {
         if (m_currentPostCard != null) {
 
             m_fade.ignoreMouse = true;
@@ -404,11 +404,11 @@ public class Scene : Screen {
     }
 
     public AnimatedTriggerTask AddRobotTriggerTask(MouseResponder trigger,
-                                                   Action<Task> callback,
-                                                   CompositionSequence animationForward,
-                                                   CompositionSequence animationBack,
-                                                   Action onClick,
-                                                   Action onReturned,
+                                                   Action<Task> callback = null,
+                                                   CompositionSequence animationForward = null,
+                                                   CompositionSequence animationBack = null,
+                                                   Action onClick = null,
+                                                   Action onReturned = null,
                                                    Vector2? scrollPosition = null) {
         RobotTaskData taskData = new RobotTaskData() {
             animationForward = animationForward,
@@ -1541,7 +1541,7 @@ public class Scene : Screen {
         };
     }
 
-    public TriggerTask AddTriggerTask(MouseResponder trigger, Action<Task> callback, Cursor.Type? cursor = null) {
+    public TriggerTask AddTriggerTask(MouseResponder trigger, Action<Task> callback = null, Cursor.Type? cursor = null) {
         if (trigger != null) {
 
             TriggerTask task = new TriggerTask(name + trigger.name + "_trg", trigger);

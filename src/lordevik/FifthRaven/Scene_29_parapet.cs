@@ -131,7 +131,7 @@ public class Scene_29_parapet : QuestScene
 
         m_zoneApplyRobot.onMouseClick += (a) =>
         {
-            if (RobotAssistant.state == RobotAssistant.State.Idle)
+            if (RobotAssistant.state == RobotAssistant.State.Deactive)
             {
                 ShowTip(TIP_CLICK_ON_LADDER);
             }

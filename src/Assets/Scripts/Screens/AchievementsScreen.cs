@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Actions;
+using Action = System.Action;
 using UnityEngine;
 
 
@@ -404,7 +405,7 @@ public class AchievementsScreen : Screen {
         };
     }
 
-    public static void FindNewAchievementPart(int number, float wait) {
+    public static void FindNewAchievementPart(int number, float wait = 0) {
         if (!GameState.Has("find_achievements_part_" + number)) {
             GameState.Set("find_achievements_part_" + number, true);
 

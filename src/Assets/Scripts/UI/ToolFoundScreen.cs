@@ -50,7 +50,7 @@ public class ToolFoundScreen : Screen
     {
         IngamePanel.instance.HideReturnButton();
         
-        RobotAssistant.ShowBackLightIfNeeded();
+        RobotAssistant.ShowBackLightIfNeeded(Scene.CurrentScene);
 
         m_pendingTool = tool;
         m_pendingCallback = onFinishCallback;
@@ -152,7 +152,7 @@ public class ToolFoundScreen : Screen
     }
 
     #region FlyToPanel methods
-    public static void FlyToPanel(GameElement obj, float time, Vector3 targetPos, System.Action<ToolFoundScreen> onFinishCallback, bool destroyObject = true)
+    public static void FlyToPanel(GameElement obj, float time, Vector3 targetPos, System.Action<ToolFoundScreen> onFinishCallback = null, bool destroyObject = true)
     {
         obj.Detach();
         SetChildLayer(obj.transform);
@@ -261,7 +261,7 @@ public class ToolFoundScreen : Screen
     }
 
     #region Public methods
-    public static void Show(Tool tool, System.Action<ToolFoundScreen> onFinishCallback)
+    public static void Show(Tool tool, System.Action<ToolFoundScreen> onFinishCallback = null)
     {
         DoShow(tool, onFinishCallback);
     }

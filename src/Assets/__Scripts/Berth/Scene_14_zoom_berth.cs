@@ -146,7 +146,7 @@ public class Scene_14_zoom_berth : MinigameScene
         GenericPanel<InventoryPanel>.Show();
 
         m_zoneApplyRobot.onMouseClick += (responder) => {
-            if (RobotAssistant.state == RobotAssistant.State.AfterAccident)
+            if (RobotAssistant.state == RobotAssistant.State.Deactive)
                 ShowTip(TIP_HAMMER);
         };
 

@@ -1,6 +1,5 @@
 using System;
 using MG_Tools;
-using MG_UI;
 using UnityEngine;
 
 public class Scene_25_zoom_container : ZoomSceneWide

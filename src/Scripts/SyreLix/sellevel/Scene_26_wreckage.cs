@@ -1,5 +1,4 @@
 using System;
-using MG_Scenarist;
 using UnityEngine;
 
 public class Scene_26_wreckage : QuestScene

@@ -256,7 +256,7 @@ public class Scene_06_security_room : QuestScene {
 
         m_zoomCHS.onMouseClick += responder => {
 			if (!GameState.Has(GS_ROBOT_DESTROYED)) {
-				if ((RobotAssistant.state == RobotAssistant.State.Assistant) &&(!RobotAssistant.inStartPosition)) {
+				if ((RobotAssistant.state == RobotAssistant.State.Active) &&(!RobotAssistant.inStartPosition)) {
 					PlaySound("06/robot_to_chs", false);
 				}
 			}
@@ -278,7 +278,7 @@ public class Scene_06_security_room : QuestScene {
 
 		m_zoomCHS.onMouseClick += responder => {
 			if ((!GameState.Has(GS_ROBOT_DESTROYED)) &&
-				(RobotAssistant.state == RobotAssistant.State.Assistant) &&(RobotAssistant.inStartPosition))  {
+				(RobotAssistant.state == RobotAssistant.State.Active) &&(RobotAssistant.inStartPosition))  {
 				switch(m_tipsCounter) {
 					case 0: ShowTip(TIP_PORTAL_CHS1); break;
 					case 1: ShowTip(TIP_PORTAL_CHS2); break;

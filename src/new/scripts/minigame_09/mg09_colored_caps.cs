@@ -289,14 +289,14 @@ public class mg09_colored_caps : Sprite
     {
         base.Hide();
 
-        Sprite[] objs = this.GetObjects<Sprite>(false);
+        Sprite[] objs = this.GetObjects<Sprite>(false).ToArray();
         for (int i = 0; i < objs.Length; i++)
             objs[i].Hide();
     }
     public new void Show()
     {
         base.Show();
-        Sprite[] arts = this.GetObjects<Sprite>(false);
+        Sprite[] arts = this.GetObjects<Sprite>(false).ToArray();
         for (int i = 0; i < arts.Length; i++)
         {
             arts[i].Show();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Actions;
+using Action = System.Action;
 
 
 public class num_mg103_gear : GameElement {

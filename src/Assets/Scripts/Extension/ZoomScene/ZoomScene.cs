@@ -115,7 +115,7 @@ public class ZoomScene : Scene
     {
     }
 
-    protected override void ShowPostCard(GameElement postcard, Action onFinish)
+    protected override void ShowPostCard(GameElement postcard, Action onFinish = null)
     {
         m_inputBlocker.Show();
         AddTimer(1.0f, (Timer timer) => m_inputBlocker.Hide());
@@ -206,7 +206,7 @@ public class ZoomScene : Scene
         gameEvent.processed = m_closing;
     }
 
-    public void CloseAt(float time)
+    public void CloseAt(float time = 0)
     {
         Invoke("DoClose", time);
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using MG_Tools;
 using Actions;
+using Action = System.Action;
 
 public class minigame_10_snake_lock : MinigameScene
 {

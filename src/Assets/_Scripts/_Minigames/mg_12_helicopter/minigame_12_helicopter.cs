@@ -1,13 +1,8 @@
 using UnityEngine;
 
-using Scene_Commmon;
 using MG_Tools;
 
-using Activity;
 using Actions;
-using CustomObjects;
-using DORBEVIA;
-using OpenStory;
 
 
 

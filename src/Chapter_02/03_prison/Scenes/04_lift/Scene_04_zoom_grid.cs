@@ -95,7 +95,7 @@ public class Scene_04_zoom_grid : ZoomSceneWide
 				GameState.Set( GS_OPEN_DOOR, true );
 				Disable();
 			}
-			else if( RobotAssistant.state == RobotAssistant.State.Deactivated ) 
+			else if( RobotAssistant.state == RobotAssistant.State.Deactive ) 
 				ShowTip(TIP_PANEL);
 		};
 

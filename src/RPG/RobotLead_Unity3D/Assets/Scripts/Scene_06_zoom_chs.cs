@@ -276,7 +276,7 @@ public class Scene_06_zoom_chs : QuestScene
                              m_zonePickedKey, 
                              m_animationAssistantKeyTo, 
                              m_animationAssistantKeyFrom,
-                             successFindCall: (task) =>
+                             onComplete: (task) =>
                              {
                                  m_zonePickedKey.Hide();
                                  m_zonePickedKeyLocked.Hide();
@@ -288,7 +288,7 @@ public class Scene_06_zoom_chs : QuestScene
                                      RobotInventoryPanel.instance.AddTool(T_KEY_SAFE);
                                  }
                              },
-                             onStart: () => 
+                             onClick: () => 
                              {
                                  PlaySound("06/fly_to_key");
 
@@ -297,7 +297,7 @@ public class Scene_06_zoom_chs : QuestScene
                                  m_inputBlocker.Show();
                                  RobotAssistant.inStartPosition = false;
                              },
-                             onFinish: () =>
+                             onReturned: () =>
                              {
                                  m_layerShadow.Show();
 
@@ -322,7 +322,7 @@ public class Scene_06_zoom_chs : QuestScene
                               m_zoneWoods, 
                               m_animationAssistantTntTo, 
                               m_animationAssistantTntFrom,
-                              successApplyCall: (task) =>
+                              onComplete: (task) =>
                               {
                                   m_layerPlacedTnt.Show();
 
@@ -335,7 +335,7 @@ public class Scene_06_zoom_chs : QuestScene
                                       RobotInventoryPanel.instance.RemoveTool();
                                   }
                               },
-                              onStart: () => 
+                              onClick: () => 
                               {
                                   PlaySound("06/fly_to_dinamite");
 
@@ -348,7 +348,7 @@ public class Scene_06_zoom_chs : QuestScene
                                   m_inputBlocker.Show();
                                   RobotAssistant.inStartPosition = false;
                               },
-                              onFinish: () =>
+                              onReturned: () =>
                               {
                                   m_layerShadow.Show();
 
@@ -361,8 +361,8 @@ public class Scene_06_zoom_chs : QuestScene
                                       RobotBack();
                                   }
                               },
-                              applyPoint:null,
-                              removeTool: false
+                              scrollPosition:null,
+                              multiuse: true
         );
         #endregion
 
@@ -375,7 +375,7 @@ public class Scene_06_zoom_chs : QuestScene
                               m_zoneApplyBabin, 
                               m_animationAssistantCameraTo, 
                               m_animationAssistantCameraFrom,
-                              successApplyCall: (task) =>
+                              onComplete: (task) =>
                               {
                                   m_layerLight.Show();
                                   m_layerBabin.Show();
@@ -396,7 +396,7 @@ public class Scene_06_zoom_chs : QuestScene
                                       m_layerCameraClose.Show();
                                   }
                               },
-                              onStart: () => 
+                              onClick: () => 
                               {
                                   PlaySound("06/fly_to_button");
 
@@ -409,7 +409,7 @@ public class Scene_06_zoom_chs : QuestScene
                                   m_inputBlocker.Show();
                                   RobotAssistant.inStartPosition = false;
                               },
-                              onFinish: () =>
+                              onReturned: () =>
                               {
                                   m_layerShadow.Show();
 
@@ -426,7 +426,7 @@ public class Scene_06_zoom_chs : QuestScene
             RobotAssistant.FlyToPosition(m_animationAssistantCameraTo,
                                          m_animationAssistantCameraFrom,
                                          TurnCamera,
-                                         onStart: () =>
+                                         onClick: () =>
                                          {
                                              PlaySound("06/fly_to_button");
 
@@ -434,7 +434,7 @@ public class Scene_06_zoom_chs : QuestScene
                                              m_inputBlocker.Show();
                                              m_layerShadow.Hide();
                                          },
-                                         onFinish: () =>
+                                         onReturned: () =>
                                          {
                                              m_inputBlocker.Hide();
                                              m_layerShadow.Show();

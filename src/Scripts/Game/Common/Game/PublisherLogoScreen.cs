@@ -59,7 +59,7 @@ public class PublisherLogoScreen : LogoScreen
 		if (App.PUBLISHER == App.Publisher.ElsaVik)
 		{
 			m_logo.opacity = 0f;
-			m_logo.RunAction(Sequence.Create(FadeIn.Create(1f), Nop.Create(2f), FadeOut.Create(1f)));
+			m_logo.RunAction(Sequence.Create(Actions.FadeIn.Create(1f), Nop.Create(2f), Actions.FadeOut.Create(1f)));
 		}
 	}
 

@@ -98,6 +98,6 @@ public class Scene_113_zoom_train : ZoomSceneTall
         , TIP_MATCHES
         );
 
-        AddTriggerTask(m_zoneTipNumber, cursorType: Cursor.Type.Zoom);
+        AddTriggerTask(m_zoneTipNumber, cursor: Cursor.Type.Zoom);
     }
 }

@@ -217,7 +217,7 @@ public class Scene_23_tree_inside : QuestScene {
         ShowTipOnClick(m_zoneTip, TIP_LEAF);
 
         m_zoneApplyRobot.onMouseClick += (responder) => {
-            if (RobotAssistant.state == RobotAssistant.State.None) {
+            if (RobotAssistant.state == RobotAssistant.State.Deactive) {
                 ShowTip(TIP_DANDELION);
             }
         };

@@ -92,7 +92,7 @@ public class Scene_23_zoom_well : ZoomSceneWide {
                 GameState.Set(GS_ROBOT_RUN, true);
                 GameState.Set("23_robot_ready_to_hint", false);
                 CloseAt(0);
-            } else if (RobotAssistant.state == RobotAssistant.State.None) {
+            } else if (RobotAssistant.state == RobotAssistant.State.Deactive) {
                 ShowTip("23_well_robot_tip");
             }
         };

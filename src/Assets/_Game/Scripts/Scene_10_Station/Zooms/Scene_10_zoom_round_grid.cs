@@ -62,7 +62,7 @@ public class Scene_10_zoom_round_grid: ZoomSceneRound {
                 GameState.Set("10_apply_robot_zone_visible", false);
                 GameState.Set(GS_ROBOT_RUN, true);
                 CloseAt(0f);
-            } else if (RobotAssistant.state == RobotAssistant.State.Idle) {
+            } else if (RobotAssistant.state == RobotAssistant.State.Deactive) {
                 ShowTip(TIP_MOVE_JIM);
             }
         };

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using MG_Tools;
 using Actions;
+using Action = System.Action;
 
 
 public class num_mg103_handle : GameElement {

@@ -1,0 +1,7 @@
+namespace GarveNor.Actions
+{
+// the scenes of location 05 name the actions by this namespace: the same as Actions.RotateBy
+public class RotateBy : global::Actions.RotateBy
+{
+}
+}

@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+
+// The screens shown over each other; only the top one is live, the ones under it are frozen
+// (unless the top one's freezesStackOnPush is false). A pushed screen goes in front of the one under it.
+public class ScreenStack
+{
+    // more than the depth of a screen's own objects (its input blocker included)
+    public const float DEPTH_STEP = 2000f;
+
+    private List<Screen> m_screens = new List<Screen>();
+
+    // bottom first
+    public List<Screen> screens
+    {
+        get { m_screens.RemoveAll(screen => screen == null); return new List<Screen>(m_screens); }
+    }
+
+    public Screen Top()
+    {
+        m_screens.RemoveAll(screen => screen == null);
+        return m_screens.Count > 0 ? m_screens[m_screens.Count - 1] : null;
+    }
+
+    public void Push(Screen screen)
+    {
+        Screen below = Top();
+        m_screens.Add(screen);
+        screen.screenStack = this;
+        if (below != null)
+        {
+            if (screen.z > below.z - DEPTH_STEP)
+            {
+                screen.z = below.z - DEPTH_STEP;
+            }
+            below.OnResignTop();
+            if (screen.freezesStackOnPush)
+            {
+                below.Freeze();
+            }
+            else
+            {
+                below.UnFreeze();
+            }
+        }
+        screen.UnFreeze();
+        screen.OnBecameTop();
+    }
+
+    public void Pop()
+    {
+        Screen top = Top();
+        if (top != null)
+        {
+            Pop(top);
+        }
+    }
+
+    // the screen leaves the stack and is destroyed (at the end of the frame);
+    // the one under it becomes top again if it was on top
+    public void Pop(Screen screen)
+    {
+        if (!Leave(screen, true) && screen != null)
+        {
+            screen.Destroy();
+        }
+    }
+
+    // a screen destroyed by other means leaves the stack
+    internal void Remove(Screen screen)
+    {
+        Leave(screen, false);
+    }
+
+    private bool Leave(Screen screen, bool destroy)
+    {
+        int index = m_screens.IndexOf(screen);
+        if (index < 0)
+        {
+            return false;
+        }
+        bool wasTop = index == m_screens.Count - 1;
+        m_screens.RemoveAt(index);
+        screen.screenStack = null;
+        if (destroy)
+        {
+            screen.Destroy();
+        }
+        screen.OnLeave();
+        Screen top = Top();
+        if (wasTop && top != null)
+        {
+            top.UnFreeze();
+            top.OnBecameTop();
+        }
+        return true;
+    }
+
+    // all screens leave, the top one first
+    public void Clear()
+    {
+        while (m_screens.Count > 0)
+        {
+            Screen screen = m_screens[m_screens.Count - 1];
+            m_screens.RemoveAt(m_screens.Count - 1);
+            if (screen != null)
+            {
+                screen.screenStack = null;
+                screen.Destroy();
+                screen.OnLeave();
+            }
+        }
+    }
+}
