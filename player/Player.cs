@@ -6,6 +6,7 @@
 //   key <KeyCode>                  a key pressed and released (Escape, Return, Space, A...)
 //   type <text>                    letters, digits and spaces typed one by one
 //   wait <seconds>                 frames run for that long
+//   focus on|off                   the game's window gains or loses the focus
 //   show                           the screen printed again
 //   quit                           the game is closed as the window's close button would
 using System;
@@ -60,8 +61,32 @@ public class Player
         {
             return false;
         }
-        ClickAt(target.collider.bounds.center, button);
+        ClickAt(ClickPoint(target), button);
         return true;
+    }
+
+    // a point of its box in the view that no nearer object covers (App takes the nearest), else its middle
+    public static Vector2 ClickPoint(MouseResponder r)
+    {
+        Bounds b = r.collider.bounds;
+        float left = Mathf.Max(b.min.x, 0f), right = Mathf.Min(b.max.x, App.ScreenWidth);
+        float bottom = Mathf.Max(b.min.y, 0f), top = Mathf.Min(b.max.y, App.ScreenHeight);
+        List<Collider> nearer = EngineHost.AllObjects().Select(go => go.collider).Where(c => c != null && c.enabled && c.gameObject.activeInHierarchy
+            && c.GetComponent<MouseResponder>() != null && !c.GetComponent<MouseResponder>().ignoreMouse && c.transform.position.z < r.transform.position.z).ToList();
+        // the middle first, then the cells of a 5x5 grid over the box
+        List<Vector2> spots = new List<Vector2> { new Vector2((left + right) / 2, (bottom + top) / 2) };
+        for (int i = 0; i < 25; ++i)
+        {
+            spots.Add(new Vector2(left + (right - left) * (i % 5 * 2 + 1) / 10, bottom + (top - bottom) * (i / 5 * 2 + 1) / 10));
+        }
+        foreach (Vector2 p in spots)
+        {
+            if (left < right && bottom < top && !nearer.Any(c => c.bounds.min.x <= p.x && p.x <= c.bounds.max.x && c.bounds.min.y <= p.y && p.y <= c.bounds.max.y))
+            {
+                return p;
+            }
+        }
+        return b.center;
     }
 
     public void Key(KeyCode key)
@@ -141,9 +166,17 @@ public class Player
         text.AppendLine("stack: " + string.Join(" > ", App.screenStack.screens.Select(s => s.name)));
         foreach (MouseResponder r in Clickables())
         {
-            Vector3 c = r.collider.bounds.center;
+            Vector2 c = ClickPoint(r);
             string shown = string.Join(" | ", r.GetComponentsInChildren<TextMesh>().Where(t => t.renderer == null || t.renderer.enabled).Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
-            text.AppendLine(string.Format("  {0} @ {1:0} {2:0}{3}", r.name, c.x, c.y, shown.Length > 0 ? " \"" + shown + "\"" : string.Empty));
+            // a slot of the inventory shows the icon of its tool
+            InventorySlot slot = r as InventorySlot;
+            string icon = slot != null && slot.toolIcon != null && slot.toolIcon.transform.IsChildOf(slot.transform) ? " [" + slot.toolIcon.name + "]" : string.Empty;
+            text.AppendLine(string.Format("  {0} @ {1:0} {2:0}{3}{4}", r.name, c.x, c.y, shown.Length > 0 ? " \"" + shown + "\"" : string.Empty, icon));
+        }
+        InventoryPanel inventory = InventoryPanel.instance;
+        if (inventory != null && inventory.activeToolIcon != null)
+        {
+            text.AppendLine("  in hand: " + inventory.activeToolIcon.name);
         }
         Screen top = App.screenStack.Top();
         foreach (GameObject go in EngineHost.AllObjects())
@@ -189,13 +222,21 @@ public class Player
             case "wait":
                 Wait(words.Length > 1 && float.TryParse(words[1], out x) ? x : 1f);
                 break;
+            case "focus":
+                if (words.Length > 1 && (words[1] == "on" || words[1] == "off"))
+                {
+                    EngineHost.Focus(words[1] == "on");
+                    Wait(0.5f);
+                }
+                else said = "focus on|off\n";
+                break;
             case "show":
                 break;
             case "quit":
                 Quit();
                 return NewLog() + (quit ? "quit\n" : "quit cancelled\n");
             default:
-                said = "commands: click <name>|<x> <y>, rclick, key <KeyCode>, type <text>, wait <seconds>, show, quit\n";
+                said = "commands: click <name>|<x> <y>, rclick, key <KeyCode>, type <text>, wait <seconds>, focus on|off, show, quit\n";
                 break;
         }
         if (EngineHost.quitRequested)

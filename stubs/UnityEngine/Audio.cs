@@ -3,6 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // the sound device: the stand-in plays silently through one at 44.1 kHz
+    public static class AudioSettings
+    {
+        public static int outputSampleRate { get { return 44100; } }
+    }
+
     public sealed class AudioClip : Object
     {
         public float length { get; internal set; }

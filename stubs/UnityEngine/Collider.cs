@@ -20,11 +20,19 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             if (!m_enabled || m_gameObject == null || !m_gameObject.activeInHierarchy) return false;
+            // as in PhysX, a shape whose transform is not finite (a scale of x/0) is out of the scene
+            Bounds b = bounds;
+            if (!IsFinite(b.min) || !IsFinite(b.max)) return false;
             float d;
             Vector2 uv;
             if (!Intersect(new Ray(ray.origin, ray.direction), out d, out uv) || d > maxDistance) return false;
             hitInfo = new RaycastHit(this, ray.GetPoint(d), d, uv);
             return true;
+        }
+
+        static bool IsFinite(Vector3 v)
+        {
+            return float.IsFinite(v.x) && float.IsFinite(v.y) && float.IsFinite(v.z);
         }
 
         internal static Bounds BoundsOf(Transform t, Vector3 localMin, Vector3 localMax)

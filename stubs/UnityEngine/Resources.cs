@@ -39,7 +39,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         // the first file <path>.<ext> whose kind fits the type: text and data files are TextAssets, pictures Texture2Ds,
-        // fonts Fonts, sounds AudioClips; null when there is none. As in Unity, the path's case does not matter.
+        // fonts Fonts, sounds AudioClips, prefabs GameObjects; null when there is none. As in Unity, the path's case does not matter.
         public static Object Load(string path, Type systemTypeInstance)
         {
             string[] parts = path.Replace('\\', '/').Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
@@ -78,6 +78,8 @@ namespace UnityEngine
                     return typeof(Font);
                 case ".wav": case ".ogg": case ".mp3":
                     return typeof(AudioClip);
+                case ".prefab":
+                    return typeof(GameObject);
             }
             return null;
         }
@@ -87,6 +89,13 @@ namespace UnityEngine
             byte[] data = File.ReadAllBytes(file);
             if (kind == typeof(TextAsset)) return TextAsset.FromBytes(name, data);
             if (kind == typeof(AudioClip)) return AudioClip.FromBytes(name, data);
+            // a prefab: a blank game object outside the scene, that Instantiate copies into it
+            if (kind == typeof(GameObject))
+            {
+                GameObject prefab = new GameObject(name);
+                EngineHost.Unregister(prefab);
+                return prefab;
+            }
             if (kind == typeof(Font)) return new Font(name) { material = new Material(Shader.Find("GUI/Text Shader")) { name = "Font Material" } };
             Texture2D tex = new Texture2D(2, 2);
             tex.LoadImage(data);

@@ -34,9 +34,10 @@ public class AudioSystem : MonoBehaviour
     }
 
     // the stand-in engine always has an output device
+    // false when the engine found no sound device to play through
     public static bool AudioEnabled
     {
-        get { return true; }
+        get { return AudioSettings.outputSampleRate > 0; }
     }
 
     public AudioItem currentMusic

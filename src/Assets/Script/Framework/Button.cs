@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// A sprite that can be clicked. A disabled button sends its clicks to onDisabledClick instead of onMouseClick.
+// A sprite that can be clicked (one made by Create is placed by its centre). A disabled button sends its clicks to onDisabledClick instead of onMouseClick.
 public class Button : Sprite
 {
     public Action<MouseResponder> onDisabledClick;
@@ -20,6 +20,7 @@ public class Button : Sprite
     {
         T button = new GameObject(name).AddComponent<T>();
         button.size = size;
+        button.HotSpotToCenter();
         button.Init(shader, texture);
         return button;
     }

@@ -24,6 +24,11 @@ public static class Profiles
         get { return s_current; }
     }
 
+    public static List<Profile> profiles
+    {
+        get { return new List<Profile>(s_profiles); }
+    }
+
     public static string GetSavePath()
     {
         return Application.persistentDataPath;
@@ -61,7 +66,7 @@ public static class Profiles
             {
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(file);
+                doc.LoadXml(File.ReadAllText(file));    // Load(file) would take the escaped name as a URI
                 s_profiles.Add(Profile.FromXml(doc));
             }
             catch (System.Exception e)
@@ -123,6 +128,26 @@ public static class Profiles
             profile.Apply();
         }
         return profile;
+    }
+
+    public static void SetCurrent(Profile profile)
+    {
+        s_current = profile;
+        profile.Apply();
+        WriteIndex();
+    }
+
+    // the profile and its file go; the first one left (if any) becomes the current one
+    public static void DeleteProfile(Profile profile)
+    {
+        s_profiles.Remove(profile);
+        File.Delete(GetProfilePath(profile.name));
+        if (s_current == profile)
+        {
+            s_current = s_profiles.Count > 0 ? s_profiles[0] : null;
+            ApplyCurrent();
+        }
+        WriteIndex();
     }
 
     public static void ApplyCurrent()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,6 +64,18 @@ public class Screen : GameElement
         }
         App.screenStack.Push(this);
         NotificationCenter.PostNotification("ScreenStarted", this);
+        StartCoroutine(BecomeTop());
+    }
+
+    // as in the engine, the behaviours that a screen's Start adds (a zoom's border animation...) start after it:
+    // the screen becomes top once they have
+    private IEnumerator BecomeTop()
+    {
+        yield return null;
+        if (m_screenStack != null && m_screenStack.Top() == this)
+        {
+            OnBecameTop();
+        }
     }
 
     public virtual void OnDestroy()

@@ -6,6 +6,9 @@ public class ScreenStack
 {
     // more than the depth of a screen's own objects (its input blocker included)
     public const float DEPTH_STEP = 2000f;
+    // a screen of the interface (a menu, a dialog: not a Scene) pushed over another goes in front of
+    // the in-game and inventory panels (z -5000, -5500), as the game's own menus do (in-game menu -7000, journal -8000)
+    public const float INTERFACE_Z = -6000f;
 
     private List<Screen> m_screens = new List<Screen>();
 
@@ -32,6 +35,10 @@ public class ScreenStack
             {
                 screen.z = below.z - DEPTH_STEP;
             }
+            if (!(screen is Scene) && screen.z > INTERFACE_Z)
+            {
+                screen.z = INTERFACE_Z;
+            }
             below.OnResignTop();
             if (screen.freezesStackOnPush)
             {
@@ -43,7 +50,7 @@ public class ScreenStack
             }
         }
         screen.UnFreeze();
-        screen.OnBecameTop();
+        // (its OnBecameTop comes from Screen.Start, once what its Start added has started)
     }
 
     public void Pop()

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // A rectangle of size pixels drawn with a material; pos is where its hotSpot (from its bottom left corner) lies.
-// Unless omitColliderAutoCreation is set it gets a BoxCollider over the rectangle, so App's raycast finds it.
+// Unless omitColliderAutoCreation is set it gets a MeshCollider over the rectangle (a quad, as the engine's sprites
+// have; code that wants a sprite unclickable destroys its MeshCollider), so App's raycast finds it.
 public class SpriteBase : GameElement
 {
     [SerializeField]
@@ -10,6 +11,7 @@ public class SpriteBase : GameElement
     private Vector2 m_hotSpot = Vector2.zero;
     [SerializeField]
     private bool m_omitColliderAutoCreation = false;
+    private bool m_colliderMade = false;
 
     public const string DEFAULT_SHADER = "Unlit/Transparent";
 
@@ -77,6 +79,11 @@ public class SpriteBase : GameElement
 
     public virtual void Start()
     {
+        // a sprite of the scene comes with its material
+        if (renderer == null)
+        {
+            UseMaterial(new Material(Shader.Find(DEFAULT_SHADER)));
+        }
         CreateCollider();
     }
 
@@ -102,12 +109,14 @@ public class SpriteBase : GameElement
         CreateCollider();
     }
 
+    // once: a collider that code destroys stays away
     private void CreateCollider()
     {
-        if (!m_omitColliderAutoCreation && collider == null)
+        if (!m_omitColliderAutoCreation && !m_colliderMade && collider == null)
         {
-            gameObject.AddComponent<BoxCollider>().enabled = IsShown(transform);
+            gameObject.AddComponent<MeshCollider>().enabled = IsShown(transform);
         }
+        m_colliderMade = true;
         Resize();
     }
 
@@ -115,10 +124,19 @@ public class SpriteBase : GameElement
     public virtual void Resize()
     {
         BoxCollider box = collider as BoxCollider;
+        MeshCollider quad = collider as MeshCollider;
         if (box != null && m_size != Vector2.zero)
         {
             box.center = new Vector3(m_size.x / 2 - m_hotSpot.x, m_size.y / 2 - m_hotSpot.y, 0);
             box.size = new Vector3(m_size.x, m_size.y, 1);
+        }
+        else if (quad != null && m_size != Vector2.zero)
+        {
+            Vector3 min = -(Vector3)m_hotSpot, max = min + (Vector3)m_size;
+            Mesh mesh = new Mesh();
+            mesh.vertices = new Vector3[] { min, new Vector3(max.x, min.y, 0), max, new Vector3(min.x, max.y, 0) };
+            mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3 };
+            quad.sharedMesh = mesh;
         }
     }
 }

@@ -16,7 +16,7 @@ public class TextButton : Button
         button.m_text = TextMeshExtensions.CreateTextMesh(string.Empty, "mvboli_40", 10, false, 0, "name");
         button.m_text.anchor = TextAnchor.MiddleCenter;
         button.m_text.transform.parent = button.transform;
-        button.m_text.transform.localPosition = new Vector3(size.x / 2, size.y / 2, -1);
+        button.m_text.transform.localPosition = new Vector3(0, 0, -1);
         button.SetTextColor(button.m_defaultColor);
         return button;
     }
