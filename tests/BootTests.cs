@@ -11,11 +11,11 @@ public class BootTests
     public static readonly string[] FirstStart = { "click m_back", "wait 7", "type bob", "click m_buttonOK" };
 
     [Fact]
-    public void FirstStartGoesFromTheLogoToTheMainMenuThatAsksForANameAndSavesIt()
+    public void FirstStartGoesThroughLoadingToTheMainMenuThatAsksForANameAndSavesIt()
     {
         string save = GameRun.NewSaveFolder();
         string output = GameRun.Play(save, FirstStart);
-        Assert.StartsWith("scenes: publisher_logo_ssd_webp loading_ssd_webp", output);
+        Assert.StartsWith("scenes: loading_ssd_webp\n", output);
         Assert.Equal(new[] { "loading", "loading", "main_menu > newProfile", "main_menu > newProfile", "main_menu" }, GameRun.Stacks(output));
         Assert.Contains("text m_playerName: \"BOB\"", GameRun.Last(output));
         Assert.True(File.Exists(Path.Combine(save, "profiles", "bob.xml")));

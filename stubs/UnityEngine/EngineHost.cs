@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         // each Debug.Log* line: "Log: ...", "Warning: ...", "Error: ...", "Exception: ..."
         public static List<string> log = new List<string>();
-        // names of the scenes loaded since the last non-additive load
+        // names of the loaded scenes whose root object is still there
         public static List<string> loadedScenes = new List<string>();
         // set by Application.Quit
         public static bool quitRequested;

@@ -11,6 +11,7 @@ namespace UnityEngine
         internal int m_layer;
         internal string m_tag = "Untagged";
         internal bool m_dontDestroyOnLoad;
+        internal string m_sceneName;     // set on the root object of a loaded scene
         internal bool m_destroying;
         Transform m_transform;
 
@@ -204,6 +205,7 @@ namespace UnityEngine
             if (m_transform.m_parent != null) m_transform.m_parent.m_children.Remove(m_transform);
             m_destroyed = true;
             EngineHost.Unregister(this);
+            if (m_sceneName != null) EngineHost.loadedScenes.Remove(m_sceneName);
         }
     }
 }
