@@ -3,6 +3,7 @@
 // typed commands, and prints what the game shows. Commands, one a line (standard input or a file):
 //   click <name> | click <x> <y>   a left click on a visible clickable object, or at a point of the 1920x1080 view
 //   rclick <name> | rclick <x> <y> the same with the right button
+//   drag <name>|<x> <y> <name>|<x> <y>  pressed on the first, moved there over a few frames while held, released on the second
 //   key <KeyCode>                  a key pressed and released (Escape, Return, Space, A...)
 //   type <text>                    letters, digits and spaces typed one by one
 //   wait <seconds>                 frames run for that long
@@ -65,6 +66,57 @@ public class Player
         return true;
     }
 
+    // a press on one point, a move in steps while the button is held, a release on the other
+    public void Drag(Vector2 from, Vector2 to)
+    {
+        EngineHost.SetMouse(ToScreen(from));
+        EngineHost.Step(FRAME);
+        EngineHost.MouseButton(0, true);
+        EngineHost.Step(FRAME);
+        const int STEPS = 8;
+        for (int i = 1; i <= STEPS; ++i)
+        {
+            EngineHost.SetMouse(ToScreen(Vector2.Lerp(from, to, (float)i / STEPS)));
+            EngineHost.Step(FRAME);
+        }
+        EngineHost.MouseButton(0, false);
+        EngineHost.Step(FRAME);
+        Wait(0.5f);
+    }
+
+    // a point of the view named by "<x> <y>" or by a visible clickable object's name (else any live object's), taken
+    // from the front of the words
+    private static bool TakePoint(List<string> words, out Vector2 point)
+    {
+        float x, y;
+        point = Vector2.zero;
+        if (words.Count >= 2 && float.TryParse(words[0], out x) && float.TryParse(words[1], out y))
+        {
+            point = new Vector2(x, y);
+            words.RemoveRange(0, 2);
+            return true;
+        }
+        if (words.Count == 0)
+        {
+            return false;
+        }
+        string name = words[0];
+        words.RemoveAt(0);
+        MouseResponder target = Clickables().FirstOrDefault(r => r.name == name);
+        if (target != null)
+        {
+            point = ClickPoint(target);
+            return true;
+        }
+        GameObject go = EngineHost.AllObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+        if (go == null)
+        {
+            return false;
+        }
+        point = go.collider != null ? (Vector2)go.collider.bounds.center : (Vector2)go.transform.position;
+        return true;
+    }
+
     // a point of its box in the view that no nearer object covers (App takes the nearest), else its middle
     public static Vector2 ClickPoint(MouseResponder r)
     {
@@ -117,7 +169,7 @@ public class Player
 
     // what App's picking can reach: live responders with a collider that is on, on the top screen or on no
     // screen (panels), nearest first
-    public List<MouseResponder> Clickables()
+    public static List<MouseResponder> Clickables()
     {
         List<MouseResponder> list = new List<MouseResponder>();
         Screen top = App.screenStack.Top();
@@ -211,6 +263,12 @@ public class Player
                 else if (words.Length < 2 || !Click(string.Join(" ", words.Skip(1)), button))
                     said = "no clickable object named '" + string.Join(" ", words.Skip(1)) + "'\n";
                 break;
+            case "drag":
+                List<string> rest = words.Skip(1).ToList();
+                Vector2 from, to;
+                if (TakePoint(rest, out from) && TakePoint(rest, out to) && rest.Count == 0) Drag(from, to);
+                else said = "drag <name>|<x> <y> <name>|<x> <y>: no such object or point\n";
+                break;
             case "key":
                 KeyCode key;
                 if (words.Length > 1 && Enum.TryParse(words[1], true, out key)) Key(key);
@@ -236,7 +294,7 @@ public class Player
                 Quit();
                 return NewLog() + (quit ? "quit\n" : "quit cancelled\n");
             default:
-                said = "commands: click <name>|<x> <y>, rclick, key <KeyCode>, type <text>, wait <seconds>, focus on|off, show, quit\n";
+                said = "commands: click <name>|<x> <y>, rclick, drag <name>|<x> <y> <name>|<x> <y>, key <KeyCode>, type <text>, wait <seconds>, focus on|off, show, quit\n";
                 break;
         }
         if (EngineHost.quitRequested)
