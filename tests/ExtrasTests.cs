@@ -35,16 +35,27 @@ public class ExtrasTests
     [Fact]
     public void TheDiaryButtonOpensTheJournalOnTheLastStoryPageWhichTurnsAndSwitchesToGoalsAndCloses()
     {
-        // the page prefabs are not shipped: the journal says which page it could not load
-        Dictionary<string, string> shown = PlayByCommand(s_toFirstRoom.Concat(new[] {
-            "click m_buttonDiary", "click m_buttonLeft", "click m_buttonGoals", "click m_buttonRight", "click m_buttonClose", "wait 2" }).ToArray());
+        Player player = new Player(m_save);
+        foreach (string command in s_toFirstRoom)
+        {
+            player.Do(command);
+        }
+        // the page shown: the blank placeholder of its prefab, under the journal's page layer
+        Func<string, string> pageAfter = command =>
+        {
+            Assert.DoesNotContain("log Error", player.Do(command));
+            Transform layer = GameObject.Find("m_parentLayer").transform;
+            return layer.childCount == 1 ? layer.GetChild(0).name : string.Join(",", Enumerable.Range(0, layer.childCount).Select(i => layer.GetChild(i).name));
+        };
 
-        Assert.Contains("stack: 01_room > journal\n", shown["click m_buttonDiary"]);
-        Assert.Contains("log Error: Chapter_01/Story_01_02\n", shown["click m_buttonDiary"]);
-        Assert.Contains("log Error: Chapter_01/Story_01_01\n", shown["click m_buttonLeft"]);
-        Assert.Contains("log Error: wiki/viki_07\n", shown["click m_buttonGoals"]);
-        Assert.Contains("log Error: wiki/viki_08\n", shown["click m_buttonRight"]);
-        Assert.Contains("stack: 01_room\n", shown["wait 2"]);
+        Assert.Equal("Story_01_02(Clone)", pageAfter("click m_buttonDiary"));
+        Assert.Equal("Story_01_01(Clone)", pageAfter("click m_buttonLeft"));
+        Assert.Equal("Story_01_02(Clone)", pageAfter("click m_buttonRight"));
+        Assert.Equal("viki_07(Clone)", pageAfter("click m_buttonGoals"));
+        Assert.Equal("viki_08(Clone)", pageAfter("click m_buttonRight"));
+        Assert.Equal("Story_01_02(Clone)", pageAfter("click m_buttonStory"));
+        player.Do("click m_buttonClose");
+        Assert.Contains("stack: 01_room\n", player.Do("wait 2"));
     }
 
     [Fact]

@@ -41,7 +41,8 @@ namespace UnityEngine
         {
             if (other == null) return IsNull(this);
             Object o = other as Object;
-            return o != null && this == o;
+            // a destroyed object is still itself (so that lists can let it go)
+            return ReferenceEquals(this, other) || (o != null && this == o);
         }
         public override int GetHashCode() { return m_instanceId; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
