@@ -3,7 +3,8 @@
 // typed commands, and prints what the game shows. Commands, one a line (standard input or a file):
 //   click <name> | click <x> <y>   a left click on a visible clickable object, or at a point of the 1920x1080 view
 //   rclick <name> | rclick <x> <y> the same with the right button
-//   drag <name>|<x> <y> <name>|<x> <y>  pressed on the first, moved there over a few frames while held, released on the second
+//   drag <name>|<x> <y> <name>|<x> <y> [...]  pressed on the first, moved to each next one over a few frames while held,
+//                                  released on the last
 //   key <KeyCode>                  a key pressed and released (Escape, Return, Space, A...)
 //   type <text>                    letters, digits and spaces typed one by one
 //   wait <seconds>                 frames run for that long
@@ -66,18 +67,21 @@ public class Player
         return true;
     }
 
-    // a press on one point, a move in steps while the button is held, a release on the other
-    public void Drag(Vector2 from, Vector2 to)
+    // a press on the first point, a move in steps to each next one while the button is held, a release on the last
+    public void Drag(params Vector2[] points)
     {
-        EngineHost.SetMouse(ToScreen(from));
+        EngineHost.SetMouse(ToScreen(points[0]));
         EngineHost.Step(FRAME);
         EngineHost.MouseButton(0, true);
         EngineHost.Step(FRAME);
         const int STEPS = 8;
-        for (int i = 1; i <= STEPS; ++i)
+        for (int p = 1; p < points.Length; ++p)
         {
-            EngineHost.SetMouse(ToScreen(Vector2.Lerp(from, to, (float)i / STEPS)));
-            EngineHost.Step(FRAME);
+            for (int i = 1; i <= STEPS; ++i)
+            {
+                EngineHost.SetMouse(ToScreen(Vector2.Lerp(points[p - 1], points[p], (float)i / STEPS)));
+                EngineHost.Step(FRAME);
+            }
         }
         EngineHost.MouseButton(0, false);
         EngineHost.Step(FRAME);
@@ -265,9 +269,12 @@ public class Player
                 break;
             case "drag":
                 List<string> rest = words.Skip(1).ToList();
-                Vector2 from, to;
-                if (TakePoint(rest, out from) && TakePoint(rest, out to) && rest.Count == 0) Drag(from, to);
-                else said = "drag <name>|<x> <y> <name>|<x> <y>: no such object or point\n";
+                List<Vector2> points = new List<Vector2>();
+                Vector2 point;
+                bool found = true;
+                while (found && rest.Count > 0 && (found = TakePoint(rest, out point))) points.Add(point);
+                if (found && points.Count >= 2) Drag(points.ToArray());
+                else said = "drag <name>|<x> <y> <name>|<x> <y> [...]: no such object or point\n";
                 break;
             case "key":
                 KeyCode key;
