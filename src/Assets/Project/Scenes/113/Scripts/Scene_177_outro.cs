@@ -10,7 +10,7 @@ public class Scene_177_outro : Screen
         GameState.Set("movie_unlock_" + 9, true);
         IngamePanel.Hide();
         PlaySound("113/outro_ce");
-        var movie = PlayMovie("113_outro_ce", movieAlpha: 32);
+        var movie = PlayMovie("113_outro_ce", 32, movieAlpha: 32);
         movie.onFinish = () =>
         {
             IngamePanel.Hide();
