@@ -59,10 +59,67 @@ namespace UnityEngine
             return s_ignoredLayers.Contains(Math.Min(layer1, layer2) * 32L + Math.Max(layer1, layer2));
         }
 
+        // trigger contacts, once a fixed step: two enabled colliders of active objects whose boxes overlap, at least one a
+        // trigger and at least one with a Rigidbody on its object or above (as Unity asks); the behaviours of each object get
+        // OnTriggerEnter(other) when the contact begins, OnTriggerStay(other) while it lasts, OnTriggerExit(other) when it ends
+        static List<KeyValuePair<Collider, Collider>> s_touching = new List<KeyValuePair<Collider, Collider>>();
+
+        internal static void StepTriggers()
+        {
+            List<Collider> all = new List<Collider>();
+            foreach (GameObject go in EngineHost.AllObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.m_components)
+                        if (c is Collider && !c.m_destroyed && ((Collider)c).enabled) all.Add((Collider)c);
+            List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                if (!all[i].isTrigger) continue;
+                Bounds bi = all[i].bounds;
+                for (int j = 0; j < all.Count; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if ((b.isTrigger && j <= i) || a.m_gameObject == b.m_gameObject) continue;
+                    Rigidbody bodyA = BodyOf(a.transform), bodyB = BodyOf(b.transform);
+                    if ((bodyA == null && bodyB == null) || bodyA == bodyB) continue;
+                    if (GetIgnoreLayerCollision(a.m_gameObject.m_layer, b.m_gameObject.m_layer)) continue;
+                    if (s_ignoredPairs.Exists(p => (p.Key == a && p.Value == b) || (p.Key == b && p.Value == a))) continue;
+                    if (bi.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+                }
+            }
+            List<KeyValuePair<Collider, Collider>> before = s_touching;
+            s_touching = now;
+            foreach (KeyValuePair<Collider, Collider> pair in before)
+                if (!now.Contains(pair)) SendContact("OnTriggerExit", pair);
+            foreach (KeyValuePair<Collider, Collider> pair in now)
+                SendContact(before.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter", pair);
+        }
+
+        static Rigidbody BodyOf(Transform t)
+        {
+            for (; t != null; t = t.m_parent)
+            {
+                Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
+                if (body != null) return body;
+            }
+            return null;
+        }
+
+        static void SendContact(string message, KeyValuePair<Collider, Collider> pair)
+        {
+            foreach (Collider[] ab in new[] { new[] { pair.Key, pair.Value }, new[] { pair.Value, pair.Key } })
+            {
+                if (ab[0].m_destroyed || ab[1].m_destroyed) continue;
+                foreach (Component c in ab[0].m_gameObject.m_components.ToArray())
+                    if (c is MonoBehaviour && !c.m_destroyed && ab[0].m_gameObject.activeInHierarchy) ((MonoBehaviour)c).Send(message, ab[1]);
+            }
+        }
+
         internal static void Reset()
         {
             s_ignoredLayers.Clear();
             s_ignoredPairs.Clear();
+            s_touching.Clear();
         }
     }
 
