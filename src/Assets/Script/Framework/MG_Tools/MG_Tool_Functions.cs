@@ -33,10 +33,10 @@ public static class MG_Tool_Functions
         return MeshCast(obj.GetComponent<Collider>(), pos);
     }
 
-    // the point on the way from from to to at distance from from
+    // the point on the way from from to to that lies at distance before to (the callers give the distance still to go)
     public static Vector2 CalculateContainedPoint(Vector2 from, Vector2 to, float distance)
     {
-        return from + (to - from).normalized * distance;
+        return to + (from - to).normalized * distance;
     }
 
     // the point of the line through a and b whose x is x
