@@ -31,6 +31,8 @@ public class CompositionSequence : CompositionElement
         obj.AddComponent<Animator>().manualUpdate = true;
         CompositionSequence sequence = obj.AddComponent<CompositionSequence>();
         sequence.manualUpdate = true;
+        // made by code, a sequence only holds its parts: it takes no clicks (the parts say for themselves)
+        sequence.omitColliderAutoCreation = true;
         return sequence;
     }
 
