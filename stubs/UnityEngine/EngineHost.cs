@@ -74,6 +74,7 @@ namespace UnityEngine
                     Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
                     if (body != null) body.FixedStep(Time.fixedDeltaTime);
                 }
+                Physics.UpdateTriggers();
             }
             SendToRunning("Update");
             RunInvokes();

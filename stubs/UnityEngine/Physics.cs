@@ -41,7 +41,7 @@ namespace UnityEngine
             return hits.Length > 0;
         }
 
-        // collisions are not simulated here; what was asked is kept
+        // collisions are not simulated here (what was asked is kept, and spares a pair its trigger messages)
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {
             s_ignoredPairs.RemoveAll(p => (p.Key == collider1 && p.Value == collider2) || (p.Key == collider2 && p.Value == collider1));
@@ -59,10 +59,65 @@ namespace UnityEngine
             return s_ignoredLayers.Contains(Math.Min(layer1, layer2) * 32L + Math.Max(layer1, layer2));
         }
 
+        // the pairs (a rigidbody's collider, another collider) touching after the last fixed step, one of them a trigger
+        static List<KeyValuePair<Collider, Collider>> s_touching = new List<KeyValuePair<Collider, Collider>>();
+
+        // after each fixed step, as PhysX reports them: a collider on a rigidbody's object and another collider, one of
+        // them a trigger, touch while their boxes overlap (and their collision is not ignored); OnTriggerEnter goes to
+        // the behaviours of both objects on the first step, OnTriggerStay on the next ones, OnTriggerExit when they part
+        // (a collider turned off or destroyed just stops touching, without OnTriggerExit)
+        internal static void UpdateTriggers()
+        {
+            List<Collider> colliders = new List<Collider>();
+            bool bodies = false;
+            foreach (GameObject go in EngineHost.AllObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.m_components)
+                    {
+                        if (c is Collider && !c.m_destroyed && ((Collider)c).enabled) colliders.Add((Collider)c);
+                        bodies |= c is Rigidbody;
+                    }
+            if (!bodies && s_touching.Count == 0) return;
+            List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider a = colliders[i];
+                if (a.m_gameObject.GetComponent<Rigidbody>() == null) continue;
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    Collider b = colliders[j];
+                    if (b.m_gameObject == a.m_gameObject || !(a.isTrigger || b.isTrigger)) continue;
+                    if (j < i && b.m_gameObject.GetComponent<Rigidbody>() != null) continue;
+                    if (GetIgnoreLayerCollision(a.m_gameObject.m_layer, b.m_gameObject.m_layer) || Ignored(a, b)) continue;
+                    if (a.bounds.Intersects(b.bounds)) touching.Add(new KeyValuePair<Collider, Collider>(a, b));
+                }
+            }
+            List<KeyValuePair<Collider, Collider>> before = s_touching;
+            s_touching = touching;
+            foreach (KeyValuePair<Collider, Collider> p in touching)
+                SendTrigger(before.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter", p.Key, p.Value);
+            foreach (KeyValuePair<Collider, Collider> p in before)
+                if (!touching.Contains(p) && colliders.Contains(p.Key) && colliders.Contains(p.Value)) SendTrigger("OnTriggerExit", p.Key, p.Value);
+        }
+
+        static bool Ignored(Collider a, Collider b)
+        {
+            return s_ignoredPairs.Exists(p => (p.Key == a && p.Value == b) || (p.Key == b && p.Value == a));
+        }
+
+        static void SendTrigger(string message, Collider a, Collider b)
+        {
+            foreach (Component c in a.m_gameObject.m_components.ToArray())
+                if (c is MonoBehaviour && !c.m_destroyed) ((MonoBehaviour)c).Send(message, b);
+            foreach (Component c in b.m_gameObject.m_components.ToArray())
+                if (c is MonoBehaviour && !c.m_destroyed) ((MonoBehaviour)c).Send(message, a);
+        }
+
         internal static void Reset()
         {
             s_ignoredLayers.Clear();
             s_ignoredPairs.Clear();
+            s_touching.Clear();
         }
     }
 
@@ -83,9 +138,11 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        // no collisions or gravity are simulated: forces change the velocity (mass 1), which moves a non-kinematic body each fixed step
+        // no collisions or gravity are simulated: forces change the velocity (mass 1), which moves a non-kinematic body each
+        // fixed step, and the drag slows it down (each step by drag * fixedDeltaTime of it, as PhysX damps it)
         public bool isKinematic { get; set; }
         public Vector3 velocity { get; set; }
+        public float drag { get; set; }
 
         public void AddForce(Vector3 force) { if (!isKinematic) velocity += force * Time.fixedDeltaTime; }
 
@@ -103,6 +160,7 @@ namespace UnityEngine
         internal void FixedStep(float dt)
         {
             if (isKinematic) return;
+            velocity *= Mathf.Clamp01(1f - drag * dt);
             transform.position += velocity * dt;
         }
     }
