@@ -31,6 +31,8 @@ public class CompositionSequence : CompositionElement
         obj.AddComponent<Animator>().manualUpdate = true;
         CompositionSequence sequence = obj.AddComponent<CompositionSequence>();
         sequence.manualUpdate = true;
+        // made in code, it is only the frame of its parts (no picture of its own): nothing of it to click
+        sequence.omitColliderAutoCreation = true;
         return sequence;
     }
 
