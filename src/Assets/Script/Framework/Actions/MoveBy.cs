@@ -2,22 +2,22 @@ using UnityEngine;
 
 namespace Actions
 {
-/** @brief Moves the target by an offset, step by step, so that it adds to other moves of the target. */
+/** @brief Moves the target by an offset from where it starts (as cocos2d's MoveBy: moves of the same offset started
+    together on one target go in step, they do not add up). */
 public class MoveBy : ActionInterval
 {
     protected Vector3 m_delta;
-    protected float m_done;     // the part of the offset already moved
+    protected Vector3 m_start;
 
     public override void StartWithTarget(GameObject aTarget)
     {
         base.StartWithTarget(aTarget);
-        m_done = 0;
+        m_start = aTarget.transform.localPosition;
     }
 
     public override void Update(float time)
     {
-        m_target.transform.localPosition += m_delta * (time - m_done);
-        m_done = time;
+        m_target.transform.localPosition = m_start + m_delta * time;
     }
 
     protected void Copy(MoveBy action)

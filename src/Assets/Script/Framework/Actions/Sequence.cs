@@ -26,6 +26,12 @@ public class Sequence : ActionInterval
         base.StartWithTarget(aTarget);
         m_done = 0;
         m_started = false;
+        // the first action starts with the sequence (as Spawn's do), so that it takes the target as it is now
+        if (m_actions.Length > 0)
+        {
+            m_actions[0].StartWithTarget(aTarget);
+            m_started = true;
+        }
     }
 
     public override void Stop()
