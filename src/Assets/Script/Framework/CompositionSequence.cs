@@ -31,6 +31,8 @@ public class CompositionSequence : CompositionElement
         obj.AddComponent<Animator>().manualUpdate = true;
         CompositionSequence sequence = obj.AddComponent<CompositionSequence>();
         sequence.manualUpdate = true;
+        // a holder of parts drawn by code: it takes no clicks over its rectangle
+        sequence.omitColliderAutoCreation = true;
         return sequence;
     }
 
