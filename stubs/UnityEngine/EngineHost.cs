@@ -115,6 +115,8 @@ namespace UnityEngine
             Application.s_quitCancelled = false;
             quitRequested = false;
             if (cancelled) return false;
+            // as Unity unloads: every object is disabled while all still exist, then all are destroyed
+            foreach (GameObject go in Roots()) go.SetActive(false);
             foreach (GameObject go in Roots()) go.DestroyNow();
             return true;
         }
