@@ -53,4 +53,21 @@ public class MinigameTests
         Assert.Contains("<bool name=\"01_mg_mysleskop_complete\">true</bool>", profile);
         Assert.DoesNotContain("Exception", output);
     }
+
+    [Fact]
+    public void APlanetDroppedOffItsPlaceIsTakenAgainAndTheFourPlanetsInPlaceShowTheRecipe()
+    {
+        string save = GameRun.SavedGameAt("18_observatory", "<float name=\"tool_state(14_glass_sun)\">1</float><string name=\"tools\">14_glass_sun</string>" +
+            "<bool name=\"18_zoom_telescope_opened\">true</bool><bool name=\"18_zoom_telescope_alredy_open\">true</bool>" +
+            "<bool name=\"18_mg_telescope_complete\">true</bool><bool name=\"18_observatoryinput_blocker_trg\">true</bool><bool name=\"18_beany_up\">true</bool>");
+        // planet 1 dropped between its orbit's ends stops on the orbit, then goes to its place
+        string[] commands = GameRun.Continue.Concat(new[] { "click m_zoneMGPlanets", "wait 2", "click m_slotsEx_0", "click m_zoneApplySun", "wait 2",
+            "drag 840 814 960 700", "wait 2", "show", "drag m_layerPlanet1 1080 814", "wait 1",
+            "drag 750 854 1170 854", "wait 1", "drag 660 894 1260 894", "wait 1", "drag 570 934 1350 934", "wait 8" }).ToArray();
+
+        string output = GameRun.Play(save, commands);
+
+        Assert.Contains("  m_layerPlanet1 @ 870 821", output.Substring(output.IndexOf("\n> show", System.StringComparison.Ordinal)));
+        Assert.Contains("  m_zoneTakeRecipt @", GameRun.Last(output));
+    }
 }

@@ -22,7 +22,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void APushedScreenIsTopInFrontOfTheOnesBelowWhichAreFrozenUntilItLeaves()
+    public void APushedScreenIsTopInFrontOfTheOnesBelowWhichAreFrozenAndBehindItUntilItLeaves()
     {
         ScreenStack stack = new ScreenStack();
         Screen room = Make<Screen>("room");
@@ -33,12 +33,14 @@ public class ScreenTests
         stack.Push(menu);
         Assert.Same(menu, stack.Top());
         Assert.True(room.frozen && zoom.frozen && !menu.frozen);
-        Assert.InRange(zoom.z, -5000f, room.z - 1);    // a close-up: in front of its room, behind the in-game panel (z -5000)
+        Assert.Equal(0f, zoom.z);                      // a close-up keeps its scene's depths: its room goes back behind it
+        Assert.True(room.z >= zoom.z + ScreenStack.DEPTH_STEP);
         Assert.True(menu.z < -5500);                   // a menu: in front of the in-game and inventory panels
 
         stack.Pop(zoom);                               // one under the top leaves: the top stays as it is
         Assert.Same(menu, stack.Top());
         Assert.True(room.frozen);
+        Assert.Equal(0f, room.z);                      // and the room is at its own depth again
         Object.DestroyImmediate(menu.gameObject);      // the top destroyed (a level loaded over it): the one below is top again
         Assert.Same(room, stack.Top());
         Assert.False(room.frozen);

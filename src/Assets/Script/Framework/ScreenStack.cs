@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 // The screens shown over each other; only the top one is live, the ones under it are frozen
-// (unless the top one's freezesStackOnPush is false). A pushed screen goes in front of the one under it.
+// (unless the top one's freezesStackOnPush is false). A pushed screen goes in front of the one under it:
+// a scene (a zoom, a minigame) stays where it is, as its scripts give its objects absolute depths (a zoom's close zone
+// at z +1, a dragged piece at -1150), and the screens under it go back while it is on the stack.
 public class ScreenStack
 {
     // more than the depth of a screen's own objects (its input blocker included)
@@ -11,6 +14,8 @@ public class ScreenStack
     public const float INTERFACE_Z = -6000f;
 
     private List<Screen> m_screens = new List<Screen>();
+    // how far the screens under a scene went back when it was pushed
+    private Dictionary<Screen, float> m_shifts = new Dictionary<Screen, float>();
 
     // bottom first
     public List<Screen> screens
@@ -31,13 +36,30 @@ public class ScreenStack
         screen.screenStack = this;
         if (below != null)
         {
-            if (screen.z > below.z - DEPTH_STEP)
+            if (screen is Scene)
             {
-                screen.z = below.z - DEPTH_STEP;
+                float nearest = below.z;
+                foreach (Screen under in Under(screen))
+                {
+                    nearest = Mathf.Min(nearest, under.z);
+                }
+                float shift = Mathf.Max(0f, screen.z + DEPTH_STEP - nearest);
+                m_shifts[screen] = shift;
+                foreach (Screen under in Under(screen))
+                {
+                    under.z += shift;
+                }
             }
-            if (!(screen is Scene) && screen.z > INTERFACE_Z)
+            else
             {
-                screen.z = INTERFACE_Z;
+                if (screen.z > below.z - DEPTH_STEP)
+                {
+                    screen.z = below.z - DEPTH_STEP;
+                }
+                if (screen.z > INTERFACE_Z)
+                {
+                    screen.z = INTERFACE_Z;
+                }
             }
             below.OnResignTop();
             if (screen.freezesStackOnPush)
@@ -86,6 +108,16 @@ public class ScreenStack
             return false;
         }
         bool wasTop = index == m_screens.Count - 1;
+        float shift;
+        if (m_shifts.TryGetValue(screen, out shift))
+        {
+            // the screens that went back under it come forward again
+            foreach (Screen under in Under(screen))
+            {
+                under.z -= shift;
+            }
+            m_shifts.Remove(screen);
+        }
         m_screens.RemoveAt(index);
         screen.screenStack = null;
         if (destroy)
@@ -102,9 +134,16 @@ public class ScreenStack
         return true;
     }
 
+    // the screens under one on the stack, still there
+    private List<Screen> Under(Screen screen)
+    {
+        return m_screens.GetRange(0, m_screens.IndexOf(screen)).FindAll(under => under != null);
+    }
+
     // all screens leave, the top one first
     public void Clear()
     {
+        m_shifts.Clear();
         while (m_screens.Count > 0)
         {
             Screen screen = m_screens[m_screens.Count - 1];
