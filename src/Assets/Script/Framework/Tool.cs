@@ -8,7 +8,8 @@ public class Tool
     {
         public const int Found = 1;
         public const int New = 2;
-        public const int Shown = 3;
+        // the robot's tool once shown to its place (RobotInventoryPanel.RemoveTool): used up
+        public const int Shown = 0;
     }
 
     private string m_name;
