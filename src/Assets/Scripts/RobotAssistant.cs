@@ -142,6 +142,8 @@ public static class RobotAssistant
         {
             Tools.Add(GameState.Get("robot_inventory_tool") as string);
         }
+        
+        RobotInventoryPanel.Reload();
 
         Show();
     }
