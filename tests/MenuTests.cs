@@ -66,4 +66,14 @@ public class MenuTests
         Assert.Contains("text m_playerName: \"ANN\"", GameRun.Last(m_output));
         Assert.False(File.Exists(Path.Combine(m_save, "profiles", "bob.xml")));
     }
+
+    [Fact]
+    public void TheHelpFromTheIngameMenuTurnsToItsNextFrameAndClosesBackToTheLevel()
+    {
+        List<string> stacks = Play("click m_playButton", "click m_checkBoxRegular", "click m_buttonOK", "click skip_button",
+            "wait 2", "click m_buttonNo", "click m_menuButton", "wait 1", "click m_btnHelp", "wait 1", "click m_btnNext", "click m_btnClose");
+        Assert.Equal(new[] { "global_help", "01_room" }, stacks.Skip(stacks.Count - 2));
+        Assert.Contains("text m_textNumber: \"2\"\n  text description_0: \"frame_2_descr_1\"", m_output);
+        Assert.DoesNotContain("Exception", m_output);
+    }
 }
