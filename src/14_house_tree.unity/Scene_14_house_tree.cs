@@ -135,8 +135,10 @@ public class Scene_14_house_tree : QuestScene
         if (Tools.AlreadyBeenUsed(T_CRYSTAL_BOLL))
         {
             m_layerCrystal.Show();
-            m_layerCrystal.gameObject.AddComponent<OpacityChanger>().Change(0.9f, 1.0f, 0, 1, ChangeType.PingPongCycled);
-            m_layerCrystal.gameObject.AddComponent<ShininessChanger>().Change(0.3f, 0, 1, ChangeType.PingPongCycled);
+            if (m_layerCrystal.gameObject.GetComponent<OpacityChanger>() == null)
+                m_layerCrystal.gameObject.AddComponent<OpacityChanger>().Change(0.9f, 1.0f, 0, 1, ChangeType.PingPongCycled);
+            if (m_layerCrystal.gameObject.GetComponent<ShininessChanger>() == null)
+                m_layerCrystal.gameObject.AddComponent<ShininessChanger>().Change(0.3f, 0, 1, ChangeType.PingPongCycled);
             m_layerAltarHole.Show();
 
         }
