@@ -28,7 +28,7 @@ public class mg08_particle : Sprite {
         m_spawn_point       = t_spawn_point;
         m_end_point         = t_end_point;
         m_moving_vector     = (m_end_point - m_spawn_point).normalized;
-        this.transform.localPosition = t_spawn_point;
+        this.transform.position = t_spawn_point;
         m_speed = t_speed;
     }
 
@@ -36,7 +36,7 @@ public class mg08_particle : Sprite {
     {
         m_end_point.y       = t_newY;
         m_moving_vector     = (m_end_point - m_spawn_point).normalized;
-        if (this.transform.localPosition.y >= m_end_point.y)
+        if (this.transform.position.y >= m_end_point.y)
             need_delete = true;
     }
 
@@ -52,9 +52,9 @@ public class mg08_particle : Sprite {
 
     public void Moving()
     {
-        if (!IsSame(this.transform.localPosition.x, m_end_point.x) && !IsSame(this.transform.localPosition.y, m_end_point.y))
+        if (!IsSame(this.transform.position.x, m_end_point.x) && !IsSame(this.transform.position.y, m_end_point.y))
         {
-            this.transform.localPosition += m_moving_vector * m_speed;
+            this.transform.position += m_moving_vector * m_speed;
         }
         else
             need_delete = true;
