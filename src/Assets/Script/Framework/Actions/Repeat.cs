@@ -68,9 +68,9 @@ public class Repeat : ActionInterval
                 return;
             }
             m_inner.StartWithTarget(m_target);
-            if (d <= 0)
+            if (d <= 0 && m_times < 0)
             {
-                return;     // an instant action runs once a step
+                return;     // an endless repeat of an instant action runs once a step
             }
         }
     }
