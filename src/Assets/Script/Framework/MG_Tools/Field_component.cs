@@ -27,12 +27,26 @@ public class Field_component : MonoBehaviour, IField
 
     public Rect bounds
     {
-        get { return m_bounds; }
+        get
+        {
+            if (needReInit)
+            {
+                ReInit();
+            }
+            return m_bounds;
+        }
     }
 
     public float depth
     {
-        get { return m_initedAt.z; }
+        get
+        {
+            if (needReInit)
+            {
+                ReInit();
+            }
+            return m_initedAt.z;
+        }
     }
 
     public int this[int y, int x]
