@@ -64,7 +64,10 @@ public class ScreenStack
             below.OnResignTop();
             if (screen.freezesStackOnPush)
             {
-                below.Freeze();
+                foreach (Screen under in Under(screen))
+                {
+                    under.Freeze();
+                }
             }
             else
             {
@@ -129,6 +132,10 @@ public class ScreenStack
         if (wasTop && top != null)
         {
             top.UnFreeze();
+            for (int i = m_screens.Count - 2; i >= 0 && !m_screens[i + 1].freezesStackOnPush; i--)
+            {
+                m_screens[i].UnFreeze();
+            }
             top.OnBecameTop();
         }
         return true;
