@@ -99,7 +99,7 @@ public class Task
             {
                 task.m_parent = null;
             }
-            m_complete = m_subTasks.Count > 0 && AllSubtasksComplete();
+            complete = m_subTasks.Count > 0 && AllSubtasksComplete();
         }
     }
 
