@@ -45,6 +45,7 @@ public class Scene_109_hall : QuestScene {
     public override void Start() {
         base.Start();
 
+        ValidateLayers();
         AudioSystem.PlayMusic("roboti_zamok_1");
         Profiles.current.journal.AddPage("Chapter_05_CE/Story_CE_06_15");
         if (GameState.SetIfNot (GS_TIP_FIRST_VISIT_ALREADY_SHOWED, true)) {
