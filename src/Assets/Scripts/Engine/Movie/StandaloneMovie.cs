@@ -121,6 +121,12 @@ public class StandaloneMovie : Movie
     {
         m_isPlaying = false;
 
+        if (m_timerFinish != null)
+        {
+            Destroy(m_timerFinish);
+            m_timerFinish = null;
+        }
+
         StopAndHide();
     }
 
