@@ -122,6 +122,12 @@ public class StandaloneWebMMovie : Movie
     {
         m_isPlaying = false;
 
+        if (m_timerFinish != null)
+        {
+            Destroy(m_timerFinish);
+            m_timerFinish = null;
+        }
+
         StopAndHide();
     }
 
