@@ -281,8 +281,12 @@ public class ZoomScene : Scene
                             {
                                 if (Tools.GetAllAliveNames().Contains((subTask as ApplyToolTask).toolName))
                                 {
-                                    reallyHintableResponders.Add( GetResponderByName(task.Key) );
-                                    break; // if we have at least one apply tool task, this scene will be the one indicated
+                                    MouseResponder toolResp = GetResponderByName(task.Key);
+                                    if (toolResp != null)
+                                    {
+                                        reallyHintableResponders.Add( toolResp );
+                                        break; // if we have at least one apply tool task, this scene will be the one indicated
+                                    }
                                 }
                             }
                     }
