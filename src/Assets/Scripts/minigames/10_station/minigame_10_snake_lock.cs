@@ -521,11 +521,11 @@ public class minigame_10_snake_lock : MinigameScene
         if (num < 10)
         {
             m_digits10.frame = 9;
-            num -= 10;
         } 
         else
         {
             m_digits10.frame = (num / 10) - 1;
+            num %= 10;
         }
 
         m_digits1.frame = num == 0 ? 9 : num - 1;

@@ -104,11 +104,12 @@ public class minigame_10_snake : MinigameScene
         if (num < 10)
         {
             m_digits10.frame = 9;
-            num = num - 11;
+            num = num % 10;
         }
         else
         {
             m_digits10.frame = num / 10 - 1;
+            num = num % 10;
         }
         m_digits1.frame = (num == 0)? 9: num - 1;
     }
