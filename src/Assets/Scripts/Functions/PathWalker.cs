@@ -305,7 +305,7 @@ public class PathWalker : MonoBehaviour
         }
         catch (NullReferenceException)
         {
-            Debug.Log("NullReferenceException(ReseteMovingNodes(CicledWay)): " + name + " " + next.name + " " + prev.name);
+            Debug.Log("NullReferenceException(ReseteMovingNodes(CicledWay)): " + name + " " + (next != null ? next.name : "null") + " " + (prev != null ? prev.name : "null"));
         }
     }
     void ResetMovingNodeSubWaysR(bool tMovingForaward, PathWalker tPrevCap, bool tRecForward)
@@ -428,7 +428,7 @@ public class PathWalker : MonoBehaviour
                         Debug.Log("Errore!!! " + (m_movingFrom.prev != null) + " " + (m_movingFrom.prev.Length > 0));
                     if (m_movingFrom == m_movingTo)
                         Debug.Log("Errore movingTo == MovingFrom");
-                    if (m_movingTo.prev != null && m_movingTo.prev.Length > 0 && m_movingTo.prev [0] != m_movingFrom && prev != null && prev != this)
+                    if (m_movingTo.prev != null && m_movingTo.prev.Length > 0 && m_movingTo.prev [0] != m_movingTo && prev != null && prev != this)
                     {
                         prev.ResetMovingNodeSubWaysR(tMovingForaward, this, tRecForward);
                     }
@@ -437,7 +437,7 @@ public class PathWalker : MonoBehaviour
         }
         catch (NullReferenceException)
         {
-            Debug.Log("NullReferenceException(ResetMovingNodesSubWays): " + name + " " + next.name + " " + prev.name + " movingForward: " + s_next);
+            Debug.Log("NullReferenceException(ResetMovingNodesSubWays): " + name + " " + (next != null ? next.name : "null") + " " + (prev != null ? prev.name : "null") + " movingForward: " + s_next);
         }
     }
     public void ResetMovingNodesSubWays(PathWalker tMovedCap)//Просчитывает базу(позицию) каждого капсула и перезаписывает данные опорных точек
