@@ -59,6 +59,8 @@ public class IngamePanel : MouseResponder {
     private Sprite m_layerHideSkip = null;
 
     private float m_hintCooldown = 0.0f;
+    private bool m_hintHandlersAdded = false;
+    private bool m_thoughtscopeHandlersAdded = false;
     [SerializeField]
     private Sprite m_tipBg = null;
     [SerializeField]
@@ -322,10 +324,13 @@ public class IngamePanel : MouseResponder {
             m_layerHideSkip.Hide();
             GameState.SetIfNot(s_hintCooldownState, 0f);
             m_hintCooldown = (float)GameState.Get(s_hintCooldownState);
-            helpButton.onMouseClick += OnTransitionButtonClick;
-            hintButton.onMouseClick += OnHintButton;
+            if (!m_hintHandlersAdded) {
+                m_hintHandlersAdded = true;
+                helpButton.onMouseClick += OnTransitionButtonClick;
+                hintButton.onMouseClick += OnHintButton;
 
-            hintButton.onDisabledClick += (_i) => ShowTip(Localization.GetString("hint_being_cooldowned", "tips"));
+                hintButton.onDisabledClick += (_i) => ShowTip(Localization.GetString("hint_being_cooldowned", "tips"));
+            }
         }
         if (!GameState.Has("diary_record_glow")) {
             m_diaryGlow.StopAndHide();
@@ -341,9 +346,12 @@ public class IngamePanel : MouseResponder {
         }
 
 
-        layerThoughtscope.onMouseEnter += (responder) => { m_animationDreamscopeInPanel.ShowAndPlay(); };
-        layerThoughtscope.onMouseLeave += (responder) => { m_animationDreamscopeInPanel.StopAndHide(); };
-        layerThoughtscope.onMouseClick += (responder) => { ActivateDreamscope(); };
+        if (!m_thoughtscopeHandlersAdded) {
+            m_thoughtscopeHandlersAdded = true;
+            layerThoughtscope.onMouseEnter += (responder) => { m_animationDreamscopeInPanel.ShowAndPlay(); };
+            layerThoughtscope.onMouseLeave += (responder) => { m_animationDreamscopeInPanel.StopAndHide(); };
+            layerThoughtscope.onMouseClick += (responder) => { ActivateDreamscope(); };
+        }
 
         if (GenericPanel<InventoryPanel>.instance != null) {
             GenericPanel<InventoryPanel>.instance.ValidateStartLayers();
