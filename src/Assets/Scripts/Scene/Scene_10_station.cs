@@ -222,7 +222,7 @@ public class Scene_10_station : QuestScene {
 		stateMachine.AddState(new StateRobot(), "state_robot", 3);
 		stateMachine.AddState(new StateVisit(), "state_visit", 0);
 		stateMachine.AddState(new StateElectricPanel(), "state_electrical_panel", 6);
-		stateMachine.AddState(new StateFuse(), "state_fuse", 0);
+		stateMachine.AddState(new StateFuse(), "state_fuse", 7);
 		stateMachine.AddState(new StateMGSnake(), "state_mg_snake", 5);
 	}
 
