@@ -128,6 +128,10 @@ public class Scene_104_zoom_waterpipe : ZoomSceneWide
                 m_animChuteOut.onFinish += delegate(CompositionSequence anim)
                 {
                     m_inputBlocker.Hide();
+                    if (!Tools.Have(T_BEETLE))
+                    {
+                        m_zoneApplyStraw.Show();
+                    }
                 };
 				
                 PlaySound(S_WATERPIPE_CHUTE_OUT);
