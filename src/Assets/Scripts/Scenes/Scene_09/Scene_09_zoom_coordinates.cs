@@ -284,7 +284,7 @@ public class Scene_09_zoom_coordinates : ZoomSceneWide
             
         layer.globalPos = position;
         var rotation = layer.transform.rotation;
-        layer.transform.rotation = new Quaternion(rotation.x, rotation.y, Mathf.Deg2Rad * angle, rotation.w);
+        layer.transform.rotation = Quaternion.Euler(rotation.eulerAngles.x, rotation.eulerAngles.y, angle);
         if (changeHorizontal)
         {
             SetSkyPosition(new Vector2((m_defaultPosition.x - distance) * 1.1f, m_layerSky.globalPos.y));
