@@ -107,6 +107,7 @@ public class Scene_05_zoom_pipe : ZoomSceneWide
         AddApplyToolTask( T_TASER, m_zoneCentipede, task =>
         {
             m_zoneCentipede.Hide();
+            GameState.Set( GS_CENTIPEDE_GONE, true );
             if (!task.complete )
             {
                 PlaySound( S_APPLY_TASER, false );
@@ -203,7 +204,8 @@ public class Scene_05_zoom_pipe : ZoomSceneWide
             m_layerBoltClose.Hide();
 
             m_layerBoltOpen.Show();
-            m_zoneCentipede.Show();
+            if( !GameState.Has( GS_CENTIPEDE_GONE ) )
+                m_zoneCentipede.Show();
         }
         else
         {
