@@ -53,10 +53,14 @@ public class LinearSlider : MonoBehaviourEx
         {
             this.leftButton.onMouseClick += (MouseResponder click) =>
                 {
+                    if (!this.m_isEnabled)
+                        return;
                     this.Value -= 0.1f;
                 };
             this.rightButton.onMouseClick += (MouseResponder click) =>
                 {
+                    if (!this.m_isEnabled)
+                        return;
                     this.Value += 0.1f;
                 };
         }
