@@ -622,7 +622,7 @@ public class BonusGameplayScreen : Screen
 				currentPath += Application.dataPath + "/extra_data/concept_art/";
 			
 				var path = currentPath + txr.name + ".jpg";
-				var folderDir = "\\";
+				var folderDir = System.IO.Path.DirectorySeparatorChar.ToString();
 				var folder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
 				var newPath = folder + folderDir + txr.name +".jpg";
 				System.IO.File.Copy(path, newPath, true);
@@ -639,7 +639,7 @@ public class BonusGameplayScreen : Screen
 	{
 			var divisor = "/";
 		
-			divisor = "\\";
+			divisor = System.IO.Path.DirectorySeparatorChar.ToString();
 		
 			if(path.Length > cropStep)
 			{
