@@ -158,8 +158,11 @@ public class MinigamePanel : GenericPanel<MinigamePanel>
 	public override void ShowThis()
 	{
 		base.ShowThis();
-		m_skipButton.enabled = true;
-		m_skipButton.Show();
+		if (!App.HARDCORE)
+		{
+			m_skipButton.enabled = true;
+			m_skipButton.Show();
+		}
 		m_helpButton.Enable();
 		OnShowThis();
 	}
