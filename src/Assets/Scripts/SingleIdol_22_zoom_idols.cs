@@ -87,6 +87,6 @@ public class SingleIdol_22_zoom_idols : Sprite {
     private void Unshine()
     {
 		gameObject.AddComponent<ShininessChanger>().Change(0f, 0f, TIME_MIN_TO_CHANGE, ChangeType.StartToEnd);
-		m_boolActive = !m_boolActive; 
+		m_boolActive = false; 
 	}
 }
