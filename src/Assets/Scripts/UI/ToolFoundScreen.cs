@@ -220,10 +220,13 @@ public class ToolFoundScreen : Screen
         AudioSystem.PlaySound("common/item_fly_to_panel_" + Randomizer.Int(1, 3));
 
         FlyToPanel(obj, time, endPos, onFinishCallback);
-        InventoryPanel.instance.AddTimer(time + 0.25f, _ =>
+        if (InventoryPanel.instance != null)
         {
-            InventoryPanel.DoClose();
-        });
+            InventoryPanel.instance.AddTimer(time + 0.25f, _ =>
+            {
+                InventoryPanel.DoClose();
+            });
+        }
     }
 
     private static bool GetPosForTool(string toolName, out Vector3 targetPos)
