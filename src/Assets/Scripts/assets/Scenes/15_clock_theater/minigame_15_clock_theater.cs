@@ -532,6 +532,18 @@ public class minigame_15_clock_theater : MinigameScene
                         m_anim_takeSword.ShowAndPlay();
 
                     }
+                    else
+                    {
+                        ActiveObjects(m_disactivateStartKnight, true);
+                        m_anim_shakeArrow.StopAndHide();
+                        PlaySound("15/15_mg_clock_theater/dragon_kick_ass");
+                        m_zone_shakeArrow.Hide();
+                        foreach (GameContainer oneCont in m_knightsNeedToHide)
+                        {
+                            oneCont.Hide();
+                        }
+                        m_anim_dragonKickAss.ShowAndPlay();
+                    }
                 }
             }
 
