@@ -265,7 +265,7 @@ public class Scene_15_room_prophet : QuestScene
 			m_zoneMgCrystalBoll.Hide ();
 			m_layerBall.Hide();
 		}
-		else
+		else if (!GameState.Has(GS_SPHERE_COMPLETE))
 		{
 			m_zoneMgCrystalBoll.Show ();
 		}
