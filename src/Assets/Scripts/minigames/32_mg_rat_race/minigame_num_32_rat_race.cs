@@ -62,7 +62,7 @@ public class minigame_num_32_rat_race : MinigameScene
 	public num_mg32_hole_button FindeButtonByIndex( int tIndex )
 
 	{
-		if( tIndex > 10)
+		if( tIndex >= 10)
 			tIndex /= 10;
 		for( int i = 0; i < m_holeButtons.Length; i++ )
 		{
@@ -213,6 +213,7 @@ public class minigame_num_32_rat_race : MinigameScene
 										});
 									});
 						      	})));
+			return;
 		}
 		if( m_field.IsInBounds( m_mouseMapPos ) )
 		{
@@ -285,6 +286,7 @@ public class minigame_num_32_rat_race : MinigameScene
 		}
 		else
 		{
+			ResetMouse();
 			WayCapIgnoreMouse( false );
 			return;
 		}
