@@ -273,6 +273,7 @@ public class minigame_num_21_drums : MinigameScene
 
     public void DrumTapProcessor(int tDrumIndex)
     {
+        if (!m_gameActivated) return;
 
         if (m_counter < m_combination.Length)
         {
