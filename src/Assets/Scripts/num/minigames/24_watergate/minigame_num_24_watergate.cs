@@ -224,14 +224,14 @@ public class minigame_num_24_watergate : MinigameScene
                     {
                         if (tPlug.cell.cellType == num_mg24_cell.CellType.splitedCell)
                         {
-                            if (tPlug.dir == num_mg24_cell.HexDirections.TopLeft || tPlug.dir == num_mg24_cell.HexDirections.TopRight)
+                            if (tPlug.dir == num_mg24_cell.HexDirections.ButtomLeft || tPlug.dir == num_mg24_cell.HexDirections.ButtomRight)
                             {
-                                tmp = new CheckingPart(tPlug.cell, 1);
+                                tmp = new CheckingPart(tPlug.cell, 0);
 
                                 if (!tAlreadyChecked.Contains(tmp))
                                 {
                                     checkinList.Add(tmp);
-                                    return new CheckingPart(tPlug.cell, 1);
+                                    return new CheckingPart(tPlug.cell, 0);
                                 }
                             }
                         }
@@ -567,6 +567,8 @@ public class minigame_num_24_watergate : MinigameScene
         }
 
         tPlug.transform.position = tPlug.prevPos;
+        m_isWaterMoving = false;
+        StartMoving();
 
     }
 
