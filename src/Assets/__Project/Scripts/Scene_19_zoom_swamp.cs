@@ -314,6 +314,10 @@ public class Scene_19_zoom_swamp : QuestScene
                     {
                         m_goToLevelAfterAnimFinish = true;
                         IngamePanel.instance.returnButton.Disable();
+                        if (m_currentInFly == 0)
+                        {
+                            App.LoadLevel(LVL_19_TREE_ROOTS);
+                        }
                     };
                     AddTimer(TIME_TO_FLY, (timer) =>
                         {
@@ -321,8 +325,11 @@ public class Scene_19_zoom_swamp : QuestScene
                             {
                                 m_layerPussyIcon.gameObject.AddComponent<ShininessChanger>().Change(0f, 0.35f, 0f, 0.5f, ChangeType.PingPong);
                             }
-                            CheckPussiesComplete();
                             m_currentInFly--;
+                            if (m_currentInFly == 0)
+                            {
+                                CheckPussiesComplete();
+                            }
                             if (m_currentInFly == 0 && m_goToLevelAfterAnimFinish)
                             {
                                 App.LoadLevel(LVL_19_TREE_ROOTS);
