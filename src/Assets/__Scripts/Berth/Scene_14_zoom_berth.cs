@@ -291,7 +291,7 @@ public class Scene_14_zoom_berth : MinigameScene
         PlaySound(S_TAKING_FISH, false);
         GameState.Set(GS_FISHES_IN_BAG, ++m_floatFishesInBag);
 
-        m_animTakingFish.onFinish += (a) => {
+        m_animTakingFish.onFinish = (a) => {
             m_animTakingFish.Hide();
             m_animRodWithWorm.cyclic = true;
             m_animRodWithWorm.ShowAndPlay();
