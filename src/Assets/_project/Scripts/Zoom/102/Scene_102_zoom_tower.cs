@@ -34,7 +34,7 @@ public class Scene_102_zoom_tower : ZoomSceneWide
 		m_zoneUncleDialog.onMouseClick += delegate
 		{
 			PlayVoice(S_DLG_IN_TOWER);
-			Movie movie = PlayMovie("102_davinchino_in_zoom_voice", 5.5f, "102_davinchino_dialog_zoom_tower.srt");
+			Movie movie = PlayMovie(M_DLG_IN_TOWER, MT_DLG_IN_TOWER, M_DLG_IN_TOWER + SUBTITLE_SUFFIX);
 			movie.onFinish = (System.Action)System.Delegate.Combine(movie.onFinish, (System.Action)delegate
 			{
 				StopVoice(S_DLG_IN_TOWER);
