@@ -160,7 +160,8 @@ public class Scene_06_zoom_shredder : ZoomSceneWide
 				m_layerPaperInShredderShadow.Hide();
 			
 				m_zoneTumblerFake.Show();
-				m_zonePaper.Show();
+				if (Tools.AlreadyBeenUsed(T_STACK_PAPER))
+					m_zonePaper.Show();
 			};
 		};
 
