@@ -169,7 +169,7 @@ public class Tutorial
 
             if (m_array_trigger[currentStep] != null)
             {
-                m_trigger_temp_z = m_array_trigger[currentStep].transform.position.z;
+                m_trigger_temp_z = m_array_trigger[currentStep].transform.localPosition.z;
                 m_array_trigger[currentStep].transform.position = new Vector3(m_array_trigger[currentStep].transform.position.x, m_array_trigger[currentStep].transform.position.y, -9100.0f);
             }
 
