@@ -626,6 +626,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
 					Destroy(manager);
 				}
 			} else if (m_activeTool.pieces <= 1 || m_activeTool.piecesFound >= m_activeTool.pieces) {
+				m_activeTool = null;
 				Reload();
 			}
 			if (m_activeToolIconContainer != null && m_activeToolIcon == null) {
