@@ -145,9 +145,11 @@ public class ImageViewer : MonoBehaviourEx
 
                 SwitchSprites(m_images[m_index], m_images[m_index+1]);
 
+                int hiddenIndex = m_index + 1;
+                Sprite hiddenSprite = m_images[hiddenIndex];
                 AddTimer(0.26f, (Timer t)=>
                 {
-                    DestroySprite(m_images[m_index + 1], m_index + 1);
+                    DestroySprite(hiddenSprite, hiddenIndex);
                 });
             }
         };
@@ -186,9 +188,11 @@ public class ImageViewer : MonoBehaviourEx
 
                 SwitchSprites(m_images[m_index], m_images[m_index - 1]);
 
+                int hiddenIndex = m_index - 1;
+                Sprite hiddenSprite = m_images[hiddenIndex];
                 AddTimer(0.26f, (Timer t) =>
                 {
-                    DestroySprite(m_images[m_index - 1], m_index - 1);
+                    DestroySprite(hiddenSprite, hiddenIndex);
                 });
             }
         };
@@ -210,10 +214,13 @@ public class ImageViewer : MonoBehaviourEx
 
     void DestroySprite(Sprite sp, int index)
     {
-        if (m_images[index] != null && m_images[index].gameObject != null)
+        if (sp != null && sp.gameObject != null)
         {
-            Destroy(m_images[index].gameObject);
-            m_images[index] = null;
+            Destroy(sp.gameObject);
+            if (m_images[index] == sp)
+            {
+                m_images[index] = null;
+            }
         }
     }
 
