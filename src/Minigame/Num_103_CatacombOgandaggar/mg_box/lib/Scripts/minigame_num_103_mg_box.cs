@@ -244,7 +244,7 @@ public class minigame_num_103_mg_box : MinigameScene {
                     }
 
                     //если правая рука свободная
-                    if(!tempPart.part.taked && !tempPart.part.used)
+                    else if(!tempPart.part.taked && !tempPart.part.used)
                         {
                             m_handleRight.TryToTakePart(tempPart);
                         }
