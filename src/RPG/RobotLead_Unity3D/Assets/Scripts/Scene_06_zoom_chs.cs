@@ -140,6 +140,7 @@ public class Scene_06_zoom_chs : QuestScene
     bool m_robotMustBack = false;
     bool m_leverPressed = false;
     bool m_cameraTurn = false;
+    bool m_portalBackShifted = false;
 
     public Scene_06_zoom_chs() { }
 
@@ -718,7 +719,11 @@ public class Scene_06_zoom_chs : QuestScene
 
         if (GameState.Has(GS_ROBOT_DESTROYED))
         {
-            m_zonePortalBack.y += 156;
+            if (!m_portalBackShifted)
+            {
+                m_portalBackShifted = true;
+                m_zonePortalBack.y += 156;
+            }
 
             m_zoneCam.Hide();
 
