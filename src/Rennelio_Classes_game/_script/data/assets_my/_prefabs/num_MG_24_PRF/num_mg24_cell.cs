@@ -105,11 +105,11 @@ public class num_mg24_cell : ActiveRegion
             cellPlugin.StopAllAnim(tAnimIndex);
             if (cellType == CellType.splitedCell)
             {
-                if (tAnimIndex == 0)
+                if (tAnimIndex != 1)
                 {
                     isHasWater1 = false;
                 }
-                else
+                if (tAnimIndex != 0)
                 {
                     isHasWater2 = false;
                 }
