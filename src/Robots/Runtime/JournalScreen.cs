@@ -209,7 +209,7 @@ public class JournalScreen : Scene
 			m_currentPageObject = null;
 		}
 
-		if (m_journal.pages.Count < 1)
+		if ((tab == Journal.TabType.Story && m_journal.pages.Count < 1) || (tab == Journal.TabType.Goals && m_journal.goalsCount < 1))
 		{
 			DebugUtils.Log("No pages found in Journal " + tab.ToString());
 			return;
