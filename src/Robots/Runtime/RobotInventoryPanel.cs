@@ -437,6 +437,7 @@ public class RobotInventoryPanel : GenericPanel<RobotInventoryPanel>
 			{
 				if (m_activeTool.pieces <= 1 || m_activeTool.piecesFound >= m_activeTool.pieces)
 				{
+					m_activeTool = null;
 					Reload();
 				}
 			}
