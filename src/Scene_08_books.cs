@@ -49,6 +49,7 @@ public class minigame_08_books : ZoomSceneWide
 			{
 				//start bookSprite animation
 				m_books[i].z -= 30;
+				bool lead = (i == 0);
 				m_books[i].RunAction(
 					Actions.Sequence.Create(
 
@@ -57,13 +58,13 @@ public class minigame_08_books : ZoomSceneWide
 						Actions.Nop.Create(0.3f),
 
 						Actions.CallFunc.Create(()=>{
-								m_doors[0].RunAction(Actions.FadeOut.Create(0.3f));
+								if (lead) m_doors[0].RunAction(Actions.FadeOut.Create(0.3f));
 							}),
 
 						Actions.Nop.Create(0.3f),
 
 						Actions.CallFunc.Create(()=>{
-								m_doors[1].RunAction(Actions.MoveBy.Create(0.5f, new Vector3(0, -400, 0)));
+								if (lead) m_doors[1].RunAction(Actions.MoveBy.Create(0.5f, new Vector3(0, -400, 0)));
 							}),
 
 
