@@ -51,13 +51,13 @@ public class PathFolower : ChangePath
             difX = right.x - left.x;
             subDif = point.x - left.x;
             normalized = subDif / difX;
-            return Math.Abs(right.y - left.y) * normalized + left.y;
+            return (right.y - left.y) * normalized + left.y;
         }
 
         difX = right.y - left.y;
         subDif = point.y - left.y;
         normalized = subDif / difX;
-        return Math.Abs(right.x - left.x) * normalized + left.x;    
+        return (right.x - left.x) * normalized + left.x;    
     }
 
     void FindMinMaxPoints(out Vector2 left, out Vector2 right, Vector2 value, bool isX = true)
@@ -79,9 +79,9 @@ public class PathFolower : ChangePath
             {
                 pp = p;
 
-                if (i + 1 < mCurvePoints.Count)
+                if (i + 1 < m_points.Count)
                 {
-                    maxp = mCurvePoints[i + 1];
+                    maxp = m_points[i + 1];
                 }
                 else
                 {
