@@ -280,5 +280,12 @@ public class Scene_30_pipe : QuestScene
 			m_zoneTakeCrowbar.Hide();
 			m_zoneLever.Show();
 		}
+		if (GameState.Has(GS_PIPE_CLEAR) && !GameState.Has("30_apply_crowbar"))
+		{
+			StopSound(S_SMOKE_IDLE);
+			m_animationSmoke.StopAndHide();
+			m_zoneTipGas.Hide();
+			m_portal31.Show();
+		}
 	}
 }
