@@ -360,7 +360,7 @@ public class Scene : Screen {
     }
 
     protected CharacterDialog ShowDialog(Action onFinish, params object[] dialogData) {
-        CharacterDialog dialog = CreateDialog(this, dialogData);
+        CharacterDialog dialog = CreateDialog(dialogData);
 
         dialog.onFinish += onFinish;
 
@@ -549,6 +549,7 @@ public class Scene : Screen {
         if (refObject == null) {
             refObject = trigger.gameObject;
         }
+        taskData.trigger = trigger;
         trigger.cursor = Cursor.Type.HandAnimated;
         AnimatedFindToolTask task = new AnimatedFindToolTask(toolName, refObject, trigger);
 
