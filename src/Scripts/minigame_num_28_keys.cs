@@ -43,6 +43,7 @@ public class minigame_num_28_keys : MinigameScene
 	[SerializeField]
 	private Sprite[] m_keyInGlue;
 	private int m_keyTaked = 0;
+	private bool m_completedStarted = false;
 
 	private const string S_IN_WATER =  "28/mg_keys_in_water";
 	private const string S_APPLY_KEY = "28/mg_keys_apply_clay";
@@ -111,7 +112,8 @@ public class minigame_num_28_keys : MinigameScene
 	}
 
 	public void CompletedCheck(){
-		if(IsCompleted()){
+		if(IsCompleted() && !m_completedStarted){
+			m_completedStarted = true;
 			UnityEngine.Debug.Log("Comleted!!!");
 
 			AddTimer(1.5f, (timer)=>{
