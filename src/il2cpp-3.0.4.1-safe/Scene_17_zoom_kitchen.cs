@@ -783,7 +783,7 @@ public class Scene_17_zoom_kitchen : MinigameScene
 	private void OnFruitClick(ActiveZone zone, Sprite spriteInJar, Sprite[] spriteOnPie, bool complete)
 	{
 		zone.Hide();
-		int num = Convert.ToInt16((float)GameState.Get(GS_ZOOM_KITCHEN_LAYERS_READY));
+		int num = m_shortReadyLayers - 1;
 		if (!complete)
 		{
 			StopSound("17/17_zoom_kitchen_apply_fruits");
