@@ -234,7 +234,7 @@ public class mg09_colored_caps : Sprite
     {
         MG_Tools.Node n = prev.FindeNearNode(prev.transform.position);
 
-        if (next && alignedCaps.FindIndex(p => p == path_walker) <= 0)
+        if (next && alignedCaps.FindIndex(p => p == path_walker) < 0)
         {
             if (n.next.Length > 0)
             {
@@ -252,7 +252,7 @@ public class mg09_colored_caps : Sprite
             alignedCaps.Add(path_walker);
 
         }
-        else if (alignedCaps.FindIndex(p => p == path_walker) <= 0)
+        else if (alignedCaps.FindIndex(p => p == path_walker) < 0)
         {
             if (n.prev.Length > 0)
             {
