@@ -143,6 +143,6 @@ public class MovableElement : MouseResponder
     private void Unshine()
     {
         gameObject.AddComponent<ShininessChanger>().Change(0, 0, 0.25f, ChangeType.StartToEnd);
-        m_boolActive = !m_boolActive;
+        m_boolActive = false;
     }
 }
