@@ -70,4 +70,18 @@ public class MinigameTests
         Assert.Contains("  m_layerPlanet1 @ 870 821", output.Substring(output.IndexOf("\n> show", System.StringComparison.Ordinal)));
         Assert.Contains("  m_zoneTakeRecipt @", GameRun.Last(output));
     }
+
+    [Fact]
+    public void TheClockTheaterSkippedAfterTheSwordIsTakenStillOpensItsDoor()
+    {
+        string save = GameRun.SavedGameAt("15_mg_clock_theater", "");
+        string[] commands = GameRun.Continue.Concat(new[] { "click m_zone_shakeArrow", "wait 1", "drag m_zone_shakeArrow 700 700", "wait 1",
+            "drag m_zone_shakeArrow m_zone_insertArrow", "wait 1", "click m_zone_makeMetal", "wait 1", "drag m_zone_takeMetal m_zone_insertMetal", "wait 1",
+            "drag m_zone_insertMetal m_zone_shakeArrow", "wait 60", "click m_skipButton", "click m_buttonYes", "wait 3",
+            "click m_zone_openDoor", "wait 1", "click m_zone_takeNeedle", "wait 2", "click m_closeButton", "wait 3" }).ToArray();
+
+        string output = GameRun.Play(save, commands);
+
+        Assert.Equal("15_room_prophet", GameRun.Stacks(output).Last());
+    }
 }
