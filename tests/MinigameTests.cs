@@ -84,4 +84,16 @@ public class MinigameTests
 
         Assert.Equal("15_room_prophet", GameRun.Stacks(output).Last());
     }
+
+    [Fact]
+    public void TheRatRaceMouseThatRunsOffTheFieldIsBackOnItsStartToBeSentAgain()
+    {
+        string save = GameRun.SavedGameAt("32_mg_rat_race", "");
+        // a way cap turning it right sends the mouse back out of its start
+        string[] commands = GameRun.Continue.Concat(new[] { "drag m_wayCaps_1 760 880", "click m_mouse", "wait 6" }).ToArray();
+
+        string output = GameRun.Play(save, commands);
+
+        Assert.Contains("  m_mouse @ 1240 880", GameRun.Last(output));
+    }
 }
