@@ -82,4 +82,19 @@ public class LocationTests
         Assert.NotEmpty(zone);
         Assert.Contains("\n  m_hintCircle @ " + zone + "\n", after[5]);
     }
+
+    // level 30: the pipe cleared with the crowbar, the crowbar taken back for later, the level entered again
+    [Fact]
+    public void TheClearedPipeKeepsItsExitWhenTheCrowbarIsTakenBackAndTheLevelIsEnteredAgain()
+    {
+        string save = GameRun.SavedGameAt("30_pipe", "<float name=\"tool_state(29_chisel)\">1</float><float name=\"tool_state(29_crowbar)\">1</float>" +
+            "<string name=\"tools\">29_chisel,29_crowbar</string><bool name=\"29_pump_in_work\">true</bool>");
+        string played = GameRun.Play(save, GameRun.Continue.Concat(new[] { "click m_slotsEx_1", "click m_zoneApplyChisel", "wait 2", "click m_zoneTakeIron",
+            "wait 2", "click m_closeButton", "wait 2", "click m_slotsEx_0", "click m_zoneLever", "wait 3", "click m_zoneTakeCrowbar", "wait 2", "click m_closeButton", "quit" }).ToArray());
+        string again = GameRun.Play(save, GameRun.Continue);
+        Assert.DoesNotContain("Exception", played + again);
+        Assert.Contains("stack: 30_pipe\n", GameRun.Last(again));
+        Assert.Contains("m_portal31 @", GameRun.Last(again));
+        Assert.DoesNotContain("m_animationSmoke @", GameRun.Last(again));
+    }
 }
