@@ -69,8 +69,8 @@ public class InventorySlot : Sprite
 		string name = tool.name;
 		m_toolRep = new GameObject("tool_" + name);
 		m_toolIcon = m_toolRep.AddComponent<Sprite>();
-		Shader path = null;
-		m_toolIcon.Init(path, tool.icon ? ((Texture)tool.icon) : dummyIcon());
+		Shader shader = null;
+		m_toolIcon.Init(shader, tool.icon ? ((Texture)tool.icon) : dummyIcon());
 		m_toolIcon.size = Vector2.one * 108f;
 		m_toolIcon.HotSpotToCenter();
 		m_toolIcon.Resize();
