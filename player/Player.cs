@@ -117,7 +117,7 @@ public class Player
         {
             return false;
         }
-        point = go.collider != null ? (Vector2)go.collider.bounds.center : (Vector2)go.transform.position;
+        point = go.collider != null ? go.collider.bounds.center : go.transform.position;
         return true;
     }
 

@@ -168,11 +168,11 @@ public class ActionTests
         Assert.Equal(25f, owner.transform.position.x);
 
         owner.UnFreeze();
-        EngineHost.Run(0.125f, FRAME);
+        EngineHost.Run(FRAME, FRAME);
         Assert.Equal(updates + 1, owner.updates);
         Assert.Equal(0, fired);
         Assert.Equal(37.5f, owner.transform.position.x);
-        EngineHost.Run(0.125f, FRAME);
+        EngineHost.Run(FRAME, FRAME);
         Assert.Equal(1, fired);
     }
 

@@ -79,12 +79,12 @@ public class Tool
     public int piecesFound
     {
         get { return (int)GameState.Get<float>("tool_pieces(" + m_name + ")", 0f); }
-        set { GameState.Set("tool_pieces(" + m_name + ")", (float)value); }
+        set { GameState.Set("tool_pieces(" + m_name + ")", value); }
     }
 
     public int state
     {
         get { return (int)GameState.Get<float>("tool_state(" + m_name + ")", 0f); }
-        set { GameState.Set("tool_state(" + m_name + ")", (float)value); }
+        set { GameState.Set("tool_state(" + m_name + ")", value); }
     }
 }
