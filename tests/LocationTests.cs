@@ -97,4 +97,15 @@ public class LocationTests
         Assert.Contains("m_portal31 @", GameRun.Last(again));
         Assert.DoesNotContain("m_animationSmoke @", GameRun.Last(again));
     }
+
+    // the return button after a fluzzie has flown leaves the swamp, which disables it; the next level shows it again and it must work
+    [Fact]
+    public void TheReturnButtonThatTheSwampDisabledLeadsBackAgainFromTheNextLevel()
+    {
+        string save = GameRun.SavedGameAt("19_zoom_swamp", "");
+        string output = GameRun.Play(save, GameRun.Continue.Concat(new[] { "click m_zoneGetFluzzie16", "wait 2", "click m_returnButton", "wait 4",
+            "click m_returnButton", "wait 3" }).ToArray());
+        Assert.Contains("19_tree_roots", GameRun.Stacks(output));
+        Assert.Equal("16_dais", GameRun.Stacks(output).Last());
+    }
 }

@@ -1,15 +1,13 @@
 using System;
 using UnityEngine;
 
-// A sprite that can be clicked (one made by Create is placed by its centre). A disabled button sends its clicks to onDisabledClick instead of onMouseClick.
+// A sprite that can be clicked (one made by Create is placed by its centre). A disabled button (Disable, or enabled = false) sends its clicks to onDisabledClick instead of onMouseClick.
 public class Button : Sprite
 {
     public Action<MouseResponder> onDisabledClick;
 
     public string MouseEnterSound = null;
     public string MouseClickSound = null;
-
-    protected bool m_disabled = false;
 
     public static new Button Create(string name, Shader shader, Texture texture, Vector2 size)
     {
@@ -27,18 +25,18 @@ public class Button : Sprite
 
     public virtual void Enable()
     {
-        m_disabled = false;
+        enabled = true;
     }
 
     public virtual void Disable()
     {
-        m_disabled = true;
+        enabled = false;
     }
 
     public override void MouseEntered(Vector2 mp)
     {
         base.MouseEntered(mp);
-        if (!m_disabled && !string.IsNullOrEmpty(MouseEnterSound))
+        if (enabled && !string.IsNullOrEmpty(MouseEnterSound))
         {
             AudioSystem.PlaySound(MouseEnterSound);
         }
@@ -46,7 +44,7 @@ public class Button : Sprite
 
     public override void LeftMouseClick(Vector2 mp)
     {
-        if (m_disabled)
+        if (!enabled)
         {
             if (onDisabledClick != null)
             {

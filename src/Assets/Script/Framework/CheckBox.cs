@@ -16,7 +16,7 @@ public class CheckBox : Button
 
     public override void LeftMouseClick(Vector2 mp)
     {
-        if (!m_disabled)
+        if (enabled)
         {
             m_value = !m_value;
             if (onChange != null)

@@ -45,7 +45,7 @@ public class TextButton : Button
     public override void MouseEntered(Vector2 mp)
     {
         base.MouseEntered(mp);
-        if (!m_disabled)
+        if (enabled)
         {
             SetTextColor(m_overColor);
         }
@@ -54,7 +54,7 @@ public class TextButton : Button
     public override void MouseLeft(Vector2 mp)
     {
         base.MouseLeft(mp);
-        if (!m_disabled)
+        if (enabled)
         {
             SetTextColor(m_defaultColor);
         }
@@ -63,7 +63,7 @@ public class TextButton : Button
     public override void LeftMouseDown(Vector2 mp)
     {
         base.LeftMouseDown(mp);
-        if (!m_disabled)
+        if (enabled)
         {
             SetTextColor(m_pressedColor);
         }
@@ -72,7 +72,7 @@ public class TextButton : Button
     public override void LeftMouseUp(Vector2 mp)
     {
         base.LeftMouseUp(mp);
-        if (!m_disabled)
+        if (enabled)
         {
             SetTextColor(mouseOver ? m_overColor : m_defaultColor);
         }
