@@ -96,4 +96,17 @@ public class MinigameTests
 
         Assert.Contains("  m_mouse @ 1240 880", GameRun.Last(output));
     }
+
+    [Fact]
+    public void TheWatergatePlugDroppedOffTheBoardGoesBackAndTheWaterFlowsOnToTheEnd()
+    {
+        string save = GameRun.SavedGameAt("24_mg_watergate", "");
+        // the last swap lays the way; the plug taken up and dropped off the board stops the water until it is back
+        string[] commands = GameRun.Continue.Concat(new[] { "wait 2", "drag m_plugins_2 m_cells_1", "wait 2", "drag m_plugins_2 m_cells_2",
+            "drag m_plugins_0 1700 300", "wait 8" }).ToArray();
+
+        string output = GameRun.Play(save, commands);
+
+        Assert.Equal("24_heart_tree", GameRun.Stacks(output).Last());
+    }
 }
