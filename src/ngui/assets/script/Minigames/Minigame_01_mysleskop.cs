@@ -147,10 +147,10 @@ public class minigame_01_mysleskop : MinigameScene
 				// Win callback
 				part.isWinCheck = () =>
 				{
-					GameState.Set("01_mg_mysleskop_solved", true);
-					
 					if(IsWin())
 					{
+						GameState.Set("01_mg_mysleskop_solved", true);
+
                         //hint squirl if all complite
                         if (GameState.Has("01_cellar_cabinet_down_opened"))//if steps 71 is complite already
                             GameState.Set("10_squerriel_ready_to_hint", true);
