@@ -105,8 +105,8 @@ public class minigame_10_snake_lock : MinigameScene
 
         m_resetButton.onMouseClick += (MouseResponder a) => {
             PlaySound("10/10_mg_snake/reset");
-            UnwindToStart();
             m_blocked = true;
+            UnwindToStart();
         };
 
         SetDigits(1);
