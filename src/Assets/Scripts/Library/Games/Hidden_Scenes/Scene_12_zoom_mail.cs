@@ -361,9 +361,9 @@ public class Scene_12_zoom_mail : ZoomSceneWide
 
 				// Показываем зону зума тетриса
 				m_zoneZoomTetris.Show();
-			}
 
-			m_animationOpenColb.Rewind(true);
+				m_animationOpenColb.Rewind(true);
+			}
 		}, Cursor.Type.HandAnimated);
 
 
