@@ -31,9 +31,9 @@ public class QuestScene : Scene
 		if (Profiles.current != null)
 		{
 			Profiles.current.lastLevel = this.name;
+			Profiles.current.Save();
 		}
 		
-		Profiles.current.Save();
 		InventoryPanel.Reload(true);
 		InventoryPanel.Show();		
 		
