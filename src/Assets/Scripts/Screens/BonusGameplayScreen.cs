@@ -706,6 +706,9 @@ public class BonusGameplayScreen : Screen
 
 	private bool SetWallpaper(string filename)
 	{			
+			if(Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.WindowsEditor)
+				return false;
+
 			Microsoft.Win32.Registry.SetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "WallpaperStyle", "2",Microsoft.Win32.RegistryValueKind.String);
 			Microsoft.Win32.Registry.SetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop", "TileWallpaper", "0", Microsoft.Win32.RegistryValueKind.String);
 						
