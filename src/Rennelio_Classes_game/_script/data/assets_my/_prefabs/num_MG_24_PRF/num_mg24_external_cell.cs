@@ -111,8 +111,8 @@ public class num_mg24_external_cell : num_mg24_cell
         if (m_animationLeavesGrow != null)
         {
             m_animationLeavesGrow.StopAndHide();
+            m_animationLeavesIdle.StopAndHide();
         }
-        m_animationLeavesIdle.StopAndHide();
 
         m_animationWaterFlow.StopAndHide();
         m_animationWaterIdle.StopAndHide();
