@@ -639,9 +639,9 @@ public class mg08_submarine : Sprite
 
 	protected override void OnDestroy()
 	{
-		m_slot.transform.parent = this.transform;
 		if(m_slot && m_slot.gameObject)
 		{
+			m_slot.transform.parent = this.transform;
 			Destroy(m_slot.gameObject);
 		}
 
