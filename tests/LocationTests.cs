@@ -108,4 +108,14 @@ public class LocationTests
         Assert.Contains("19_tree_roots", GameRun.Stacks(output));
         Assert.Equal("16_dais", GameRun.Stacks(output).Last());
     }
+
+    [Fact]
+    public void TheCapsuleOpenedInTheMailZoomLetsItsTetrisPieceBeZoomedIntoOnceItHasOpened()
+    {
+        string save = GameRun.SavedGameAt("12_hangar", "<float name=\"tool_state(12_sand)\">1</float><string name=\"tools\">12_sand</string>");
+        string output = GameRun.Play(save, GameRun.Continue.Concat(new[] { "click skip_button", "wait 2", "click zone_scrolled_left", "wait 3",
+            "click m_zoneZoomMail", "wait 2", "click m_zoneOpenCover", "wait 3", "click m_slotsEx_0", "click m_zoneApplySand", "wait 5",
+            "click m_zoneTurnClock", "wait 10", "click m_zoneOpenColbWithTetris", "wait 5", "click m_zoneZoomTetris", "wait 2" }).ToArray());
+        Assert.Equal("12_hangar > 12_zoom_mail > 12_zoom_colb_with_teris", GameRun.Stacks(output).Last());
+    }
 }

@@ -109,4 +109,30 @@ public class MinigameTests
 
         Assert.Equal("24_heart_tree", GameRun.Stacks(output).Last());
     }
+
+    [Fact]
+    public void TheScopeWithOnlyItsFirstPartInPlaceStillLetsItsReturnButtonLeaveAfterTheIngameMenu()
+    {
+        string save = GameRun.SavedGameAt("01_mg_mysleskop", "<float name=\"tool_state(01_crystal)\">1</float><float name=\"tool_pieces(01_crystal)\">2</float><string name=\"tools\">01_crystal</string>");
+        string[] commands = GameRun.Continue.Concat(new[] { "click m_zoneTakeBracket", "click m_closeButton", "wait 3", "click m_slotsEx_0",
+            "click m_zoneApplyCrystal", "wait 1", "drag m_parts_0 760 820", "wait 1", "key Escape", "click m_btnContinue", "click m_returnButton", "wait 3" }).ToArray();
+
+        string output = GameRun.Play(save, commands);
+
+        Assert.Contains("01_room", GameRun.Stacks(output).Last());
+        Assert.DoesNotContain("01_mg_mysleskop_solved", File.ReadAllText(Path.Combine(save, "profiles", "bob.xml")));
+    }
+
+    [Fact]
+    public void TheSnakeResetOnItsStartCellCanStillBeDraggedToItsEnd()
+    {
+        string save = GameRun.SavedGameAt("10_station", "<bool name=\"10_station_active_state_state_visit\">true</bool><bool name=\"10_station_active_state_state_ladder\">true</bool>");
+        var drags = new Dictionary<char, string> { { 'L', "drag 1000 600 840 600" }, { 'U', "drag 1000 600 1000 440" }, { 'D', "drag 1000 600 1000 760" }, { 'R', "drag 1000 600 1160 600" } };
+        string[] commands = GameRun.Continue.Concat(new[] { "click m_zoneMgSnake", "wait 2", "click m_resetButton", "wait 1" })
+            .Concat("LUUUULLDDRDLLLUURULU".Select(step => drags[step])).Concat(new[] { "wait 3" }).ToArray();
+
+        string output = GameRun.Play(save, commands);
+
+        Assert.Equal("10_station", GameRun.Stacks(output).Last());
+    }
 }
